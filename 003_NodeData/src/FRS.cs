@@ -8,7 +8,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Diagnostics;
-using IDataFlowRequestProcessor;
 using Microsoft.ApplicationBlocks.Data;
 
 namespace Node.Data
@@ -17,7 +16,7 @@ namespace Node.Data
 	/// This class has both funcitons and object defininations in support of
 	/// a node that exposes the functionality of GetFacilityData as a NODE DataFlowRequestProcessor (NODE.DF.WS).
 	/// </summary>
-	public sealed class FRS : IDataFlowRequestProcessor.IDataFlowRequestProcessor
+	public sealed class FRS : IDataFlowRequestProcessor
 	{
 		#region "Constructors"
 
@@ -536,6 +535,7 @@ namespace Node.Data
 					geo.SubEntityIdentifier = FormatDBNullString(cords[0]["SubEntityIdentifier"]);
 					if (cords[0]["SubEntityTypeName"] != DBNull.Value)
 					{ geo.SubEntityTypeName = ConvertToSubEntityDataType(cords[0]["SubEntityTypeName"]); }
+					facilitySite.GeographicCoordinates = geo;
 				}
 				faclist.Add(facilitySite);
 			}
