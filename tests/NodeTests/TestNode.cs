@@ -1,0 +1,53 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Web.Services.Protocols;
+using Microsoft.ApplicationBlocks.Data;
+using Fenrofen.Web.NodeEngine;
+
+namespace NodeTests
+{
+	/// <summary>
+	/// What the database tests share: unique names, the fault code of a SoapException, accounts,
+	/// services, and the FRS rows the data-flow tests query.
+	/// </summary>
+	public static class TestNode
+	{
+		public static string Unique(string prefix)
+		{
+			return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+		}
+
+		public static string FaultCode(SoapException ex)
+		{
+			return ex.Detail.SelectSingleNode("faultdetail/errorcode").InnerText;
+		}
+
+		public static string NewAccount(string userID, string credential, int expirationMinutes)
+		{
+			return new NodeAccount().CreateNodeAccount(userID, credential, NodeAccount.AuthenticationMethodType.Password, expirationMinutes, true);
+		}
+
+		public static string NewService(string name, string type, string dataFlow)
+		{
+			NodeService service = new NodeService();
+			service.ServiceName = name;
+			service.ServiceTypeName = type;
+			service.DataFlow = dataFlow;
+			service.DataSourceDescription = "FRS_GetFacilityData";
+			service.ServiceDescription = "test service";
+			service.Active = true;
+			return service.SaveNodeService();
+		}
+
+		/// <summary>
+		/// Three facilities: TEST-FRS-1 in WA with a row of every kind, TEST-FRS-2 in WA with none,
+		/// TEST-FRS-3 in OR with the same place names as TEST-FRS-1.
+		/// </summary>
+		public static void LoadFacilities()
+		{
+			string conn = new NodeAccount().connectionString;
+			SqlHelper.ExecuteNonQuery(conn, CommandType.Text, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "frs-facilities.sql")));
+		}
+	}
+}
