@@ -209,7 +209,7 @@ namespace Fenrofen.Web.NodeEngine {
                 msg.Subject = subject;
                 msg.Body = body;
                 SmtpMail.SmtpServer = "localhost";
-                
+                SmtpMail.Send(msg);
                 return true;
             } catch (Exception ex) {
                 this.CaptureEvent(ex.Message);

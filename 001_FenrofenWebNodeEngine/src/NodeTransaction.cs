@@ -745,7 +745,7 @@ namespace Fenrofen.Web.NodeEngine
                 if (securityToken == string.Empty)
                     return;
 
-                byte[] content = new byte[] { 111, 111 };
+                byte[] content = binDoc.NodeDocument.content;
 
                 ExchangeNetwork.NodeDocument doc = new ExchangeNetwork.NodeDocument();
                 doc.name = binDoc.NodeDocument.name;
