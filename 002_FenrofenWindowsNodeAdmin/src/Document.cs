@@ -505,12 +505,6 @@ namespace Fenrofen.Windows.NodeAdmin
 			this.gridDocuments.SelectionForeColor = System.Drawing.Color.White;
 			this.gridDocuments.Size = new System.Drawing.Size(684, 135);
 			this.gridDocuments.TabIndex = 1;
-			this.gridDocuments.TableStyles.AddRange(new System.Windows.Forms.DataGridTableStyle[] {
-																									  this.dataGridTableStyle5,
-																									  this.dataGridTableStyle4,
-																									  this.dataGridTableStyle3,
-																									  this.dataGridTableStyle2,
-																									  this.dataGridTableStyle1});
 			this.gridDocuments.Navigate += new System.Windows.Forms.NavigateEventHandler(this.gridDocuments_Navigate);
 			this.gridDocuments.MouseUp += new System.Windows.Forms.MouseEventHandler(this.gridDocuments_MouseUp);
 			// 

@@ -293,7 +293,7 @@ namespace Fenrofen.Windows.NodeAdmin
 
 		private void LoadButtons()
 		{
-			string basePath = Application.StartupPath + "\\icons\\";
+			string basePath = System.IO.Path.Combine(Application.StartupPath, "icons") + System.IO.Path.DirectorySeparatorChar;
 			
 			// new Bitmap throws if an icon file is missing from the icons folder beside the
 			// executable.

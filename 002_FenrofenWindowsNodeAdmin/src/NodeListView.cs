@@ -8,6 +8,7 @@ namespace Fenrofen.Windows.NodeAdmin
 		private const int WM_PAINT = 0x000F;
 
 		private System.ComponentModel.Container components = null;
+		private int m_sizedWidth = -1;
 
 		#region Construction/Destruction
 
@@ -62,10 +63,12 @@ namespace Fenrofen.Windows.NodeAdmin
 
 						int nColumns = this.Columns.Count;
 
-						if (nColumns > 0)
+						// A width of -2 sizes the column to fill the remaining width of the
+						// view. It is set again when the view's width changes, so it keeps up
+						// with resizing; setting it repaints the view.
+						if (nColumns > 0 && this.ClientSize.Width != m_sizedWidth)
 						{
-							// A width of -2 sizes the column to fill the remaining width of the
-							// view. This runs on every paint, so it keeps up with resizing.
+							m_sizedWidth = this.ClientSize.Width;
 							this.Columns[nColumns-1].Width = -2;	// Header width
 						}
 					}

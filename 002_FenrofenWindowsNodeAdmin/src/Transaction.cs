@@ -217,19 +217,6 @@ namespace Fenrofen.Windows.NodeAdmin
 			this.gridTransactions.SelectionForeColor = System.Drawing.Color.White;
 			this.gridTransactions.Size = new System.Drawing.Size(748, 134);
 			this.gridTransactions.TabIndex = 1;
-			this.gridTransactions.TableStyles.AddRange(new System.Windows.Forms.DataGridTableStyle[] {
-																										 this.dataGridTableStyle12,
-																										 this.dataGridTableStyle11,
-																										 this.dataGridTableStyle10,
-																										 this.dataGridTableStyle9,
-																										 this.dataGridTableStyle8,
-																										 this.dataGridTableStyle7,
-																										 this.dataGridTableStyle6,
-																										 this.dataGridTableStyle5,
-																										 this.dataGridTableStyle4,
-																										 this.dataGridTableStyle3,
-																										 this.dataGridTableStyle2,
-																										 this.dataGridTableStyle1});
 			this.gridTransactions.MouseUp += new System.Windows.Forms.MouseEventHandler(this.gridTransactions_MouseUp);
 			// 
 			// dataGridTableStyle11
@@ -455,6 +442,7 @@ namespace Fenrofen.Windows.NodeAdmin
 			this.listDocs.TabIndex = 31;
 			this.listDocs.View = System.Windows.Forms.View.Details;
 			this.listDocs.DoubleClick += new System.EventHandler(this.listDocs_DoubleClick);
+			this.listDocs.MouseUp += new System.Windows.Forms.MouseEventHandler(this.listDocs_MouseUp);
 			// 
 			// colDocName
 			// 
@@ -697,7 +685,7 @@ namespace Fenrofen.Windows.NodeAdmin
 		{
 			// An empty status means no filter, so every transaction is listed. The pending filter
 			// passes the enum member's name as the status text.
-			string status = chkPendingOnly.Checked ? NodeTransaction.RequestStatus.pending.ToString() : string.Empty; 
+			string status = chkPendingOnly.Checked ? NodeTransaction.RequestStatus.Pending.ToString() : string.Empty; 
 
 
 			if(m_tran != null)
@@ -835,8 +823,8 @@ namespace Fenrofen.Windows.NodeAdmin
 				cboStatus.SelectedIndex = cboStatus.FindString(m_tranDetails.Status);
 
 				//disable processing of transactions that have already been processed
-				if(m_tranDetails.Status == NodeTransaction.RequestStatus.complete.ToString() ||
-					m_tranDetails.Status == NodeTransaction.RequestStatus.inprocess.ToString())
+				if(m_tranDetails.Status == NodeTransaction.RequestStatus.Completed.ToString() ||
+					m_tranDetails.Status == NodeTransaction.RequestStatus.Processed.ToString())
 					cmdProcess.Enabled = false;
 				else
 					cmdProcess.Enabled = true;
@@ -910,7 +898,7 @@ namespace Fenrofen.Windows.NodeAdmin
 						{
 							int len = doc.dataStream.Length;
 
-							byte[] buffer = new byte[len];
+							byte[] buffer = doc.dataStream;
 
 							// Only the file-name part of the item text is kept, so the file lands
 							// inside the chosen folder. FileMode.Create overwrites an existing

@@ -232,15 +232,6 @@ namespace Fenrofen.Windows.NodeAdmin {
 			this.grdResults.SelectionForeColor = System.Drawing.Color.White;
 			this.grdResults.Size = new System.Drawing.Size(799, 361);
 			this.grdResults.TabIndex = 1;
-			this.grdResults.TableStyles.AddRange(new System.Windows.Forms.DataGridTableStyle[] {
-																									this.dataGridTableStyle8,
-																									this.dataGridTableStyle7,
-																									this.dataGridTableStyle6,
-																									this.dataGridTableStyle5,
-																									this.dataGridTableStyle4,
-																									this.dataGridTableStyle3,
-																									this.dataGridTableStyle2,
-																									this.dataGridTableStyle1});
 			this.grdResults.DoubleClick += new System.EventHandler(this.grdResults_DoubleClick);
 			this.grdResults.MouseUp += new System.Windows.Forms.MouseEventHandler(this.grdResults_MouseUp);
 			// 

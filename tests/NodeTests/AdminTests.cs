@@ -1,0 +1,270 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+using Fenrofen.Web.NodeEngine;
+using Fenrofen.Windows.NodeAdmin;
+
+namespace NodeTests
+{
+	/// <summary>
+	/// The admin program's screens under Xvfb, opened through the MDI's buttons.
+	/// </summary>
+	public class AdminTests
+	{
+		[Fact]
+		public void StartShowsTheButtonsTheStatusScreenAndTheStatusBar()
+		{
+			MDI mdi = Gui.Mdi;
+			Gui.On(() =>
+			{
+				Assert.Equal(6, Gui.Get<Panel>(mdi, "panelIcons").Controls.Count);
+				Assert.Same(mdi, Status.GetInstance().MdiParent);
+				StatusBar bar = Gui.Get<StatusBar>(mdi, "statusMDI");
+				Assert.Equal(new NodeStatus().StatusName, bar.Panels[1].Text);
+			});
+		}
+
+		[Fact]
+		public void StatusScreenChangesTheNodeStatusAndTheStatusBar()
+		{
+			Status screen = Gui.Open("cmdStatus", Status.GetInstance);
+			Gui.On(() =>
+			{
+				Gui.Get<ComboBox>(screen, "cboStatus").SelectedValue = (int)NodeStatus.StatusType.Busy;
+				Gui.Get<CheckBox>(screen, "chkProcessImmediately").Checked = true;
+				Gui.Get<Button>(screen, "cmdSave").PerformClick();
+				Assert.Equal("Busy", Gui.Get<StatusBar>(Gui.Mdi, "statusMDI").Panels[1].Text);
+			});
+			NodeStatus saved = new NodeStatus();
+			Assert.Equal(NodeStatus.StatusType.Busy, saved.Status);
+			Assert.True(saved.ProcessRequestsImmediately);
+			Assert.Equal(Environment.UserName, saved.LastChangedBy.Trim());
+			saved.SetNodeStatus(NodeStatus.StatusType.Ready, "tester", false);
+		}
+
+		[Fact]
+		public void HelpAboutOpensTheAboutBox()
+		{
+			Assert.Equal("About NodeAdmin", Gui.Answer(() => Gui.Mdi.Menu.MenuItems[1].MenuItems[1].PerformClick(), "OK"));
+		}
+
+		[Fact]
+		public void TransactionScreenListsFiltersProcessesChangesAndDeletes()
+		{
+			TestNode.LoadFacilities();
+			TestNode.NewService("getFacilityByZipCode", "Query", "FRS");
+			NodeTransaction tran = new NodeTransaction();
+			string accountID = TestNode.NewAccount(TestNode.Unique("gui"), "secret", 10);
+			string pending = tran.SaveTransaction(accountID, "getFacilityByZipCode", new string[] { "WA", "98501" }, string.Empty, "FRS", NodeTransaction.RequestStatus.Pending);
+			string received = tran.SaveTransaction(accountID, "Submit", null, string.Empty, "FRS", NodeTransaction.RequestStatus.Received);
+
+			Transaction screen = Gui.Open("cmdTransaction", Transaction.GetInstance);
+			Gui.On(() =>
+			{
+				DataTable listed = (DataTable)Gui.Get<NodeGrid>(screen, "gridTransactions").DataSource;
+				Assert.Single(listed.Select("TransactionID = '" + received + "'"));
+				Gui.Get<CheckBox>(screen, "chkPendingOnly").Checked = true;
+				listed = (DataTable)Gui.Get<NodeGrid>(screen, "gridTransactions").DataSource;
+				Assert.Single(listed.Select("TransactionID = '" + pending + "'"));
+				Assert.Empty(listed.Select("TransactionID = '" + received + "'"));
+
+				screen.LoadTransactionDetail(pending);
+				Assert.Equal("getFacilityByZipCode", Gui.Get<Label>(screen, "txtMethodName").Text);
+				Assert.Equal("WA,98501", Gui.Get<Label>(screen, "txtParameters").Text);
+				Assert.True(Gui.Get<Button>(screen, "cmdProcess").Enabled);
+			});
+
+			Gui.Answer(() => Gui.Get<Button>(screen, "cmdProcess").PerformClick(), "OK");
+			Assert.True(Gui.Until(() => tran.GetNodeTransactions(string.Empty, pending)[0].Status == "Processed"));
+			Gui.On(() =>
+			{
+				screen.LoadTransactionDetail(pending);
+				Assert.False(Gui.Get<Button>(screen, "cmdProcess").Enabled);
+				Assert.Single(Gui.Get<NodeListView>(screen, "listDocs").Items);
+
+				screen.LoadTransactionDetail(received);
+				ComboBox status = Gui.Get<ComboBox>(screen, "cboStatus");
+				status.SelectedIndex = status.FindString("Completed");
+				Gui.Get<Button>(screen, "cmdSaveStatus").PerformClick();
+			});
+			Assert.Equal("Completed", tran.GetNodeTransactions(string.Empty, received)[0].Status);
+
+			Gui.Answer(() => Gui.Get<Button>(screen, "cmdDelete").PerformClick(), "OK");
+			Assert.True(Gui.Until(() => tran.GetNodeTransactions(string.Empty, received).Count == 0));
+		}
+
+		[Fact]
+		public void DocumentScreenUploadsShowsLinksAndDeletes()
+		{
+			NodeTransaction tran = new NodeTransaction();
+			string accountID = TestNode.NewAccount(TestNode.Unique("gui"), "secret", 10);
+			string first = tran.SaveTransaction(accountID, "Submit", null, string.Empty, "FRS", NodeTransaction.RequestStatus.Received);
+			string name = TestNode.Unique("upload") + ".xml";
+			string path = Path.Combine(Path.GetTempPath(), name);
+			File.WriteAllText(path, "<upload/>");
+
+			Document screen = Gui.Open("cmdDocument", Document.GetInstance);
+			Assert.Equal(string.Empty, Gui.Answer(() => Gui.Get<Button>(screen, "cmdUpload").PerformClick(), "OK"));
+			Gui.On(() =>
+			{
+				Gui.Get<TextBox>(screen, "txtDocName").Text = path;
+				Gui.Get<TextBox>(screen, "txtDataFlowUpload").Text = "FRS";
+				Gui.Get<Button>(screen, "cmdUpload").PerformClick();
+			});
+			NodeBase.NodeDocumentBinary uploaded = null;
+			foreach (NodeBase.NodeDocumentBinary doc in tran.GetDocuments())
+				if (doc.NodeDocument.name == name)
+					uploaded = tran.GetDocuments(doc.documentID);
+			Assert.Equal("<upload/>", Encoding.UTF8.GetString(uploaded.dataStream));
+			Assert.Equal("FRS", uploaded.dataFlow);
+
+			Gui.On(() =>
+			{
+				Assert.Single(((DataTable)Gui.Get<NodeGrid>(screen, "gridDocuments").DataSource).Select("DocumentID = '" + uploaded.documentID + "'"));
+				screen.LoadDocumentDetail(uploaded.documentID);
+				Assert.Equal(name, Gui.Get<Label>(screen, "txtDocDetialName").Text);
+				Assert.Empty(Gui.Get<NodeListView>(screen, "listTrans").Items);
+			});
+
+			Gui.Answer(() => Gui.Get<Button>(screen, "cmdAddTrans").PerformClick(), "OK", dialog =>
+			{
+				foreach (ListViewItem item in Gui.Get<NodeListView>(dialog, "listTransactions").Items)
+					item.Checked = (string)item.Tag == first;
+			});
+			Gui.On(() => Assert.Equal(first, Gui.Get<NodeListView>(screen, "listTrans").Items[0].Tag));
+
+			Gui.Answer(() => Gui.Get<Button>(screen, "cmdDelete").PerformClick(), "OK");
+			Assert.True(Gui.Until(() => tran.GetNodeTransactions(uploaded.documentID).Count == 0));
+			Assert.DoesNotContain(tran.GetDocuments(), d => d.documentID == uploaded.documentID);
+		}
+
+		[Fact]
+		public void LogScreenFindsEntriesByAccountAndDates()
+		{
+			string userID = TestNode.Unique("gui");
+			string accountID = TestNode.NewAccount(userID, "secret", 10);
+			new NodeAccount().LogUserRequest(accountID, "Query", "asked by " + userID);
+
+			Log screen = Gui.Open("cmdLog", Log.GetInstance);
+			Gui.On(() =>
+			{
+				Gui.Get<TextBox>(screen, "txtAccount").Text = userID;
+				Gui.Get<Button>(screen, "cmdUpload").PerformClick();
+				DataTable found = (DataTable)Gui.Get<NodeGrid>(screen, "grdResults").DataSource;
+				Assert.Equal("asked by " + userID, Assert.Single(found.Select()).ItemArray[3]);
+
+				Gui.Get<DateTimePicker>(screen, "dtpAfter").Value = DateTime.Today.AddDays(1);
+				Gui.Get<DateTimePicker>(screen, "dtpBefore").Value = DateTime.Today.AddDays(2);
+				Gui.Get<Button>(screen, "cmdUpload").PerformClick();
+				Assert.Empty(((DataTable)Gui.Get<NodeGrid>(screen, "grdResults").DataSource).Select());
+			});
+		}
+
+		[Fact]
+		public void AccountScreenCreatesEditsAssignsAndDeletes()
+		{
+			string first = TestNode.NewService(TestNode.Unique("svc"), "Query", "FRS");
+			string second = TestNode.NewService(TestNode.Unique("svc"), "Query", "FRS");
+			string userID = TestNode.Unique("gui");
+			NodeAccount accounts = new NodeAccount();
+
+			Account screen = Gui.Open("cmdAccount", Account.GetInstance);
+			Gui.On(() =>
+			{
+				Gui.Get<Button>(screen, "cmdNew").PerformClick();
+				Gui.Get<TextBox>(screen, "txtUserID").Text = userID;
+				Gui.Get<TextBox>(screen, "txtCredential").Text = "secret";
+				Gui.Get<ComboBox>(screen, "cboMethod").SelectedValue = (int)NodeAccount.AuthenticationMethodType.Password;
+				Gui.Get<ComboBox>(screen, "cboExpiration").SelectedValue = 1440;
+				Gui.Get<CheckBox>(screen, "chkActive").Checked = true;
+				CheckedListBox services = Gui.Get<CheckedListBox>(screen, "clbServices");
+				for (int i = 0; i < services.Items.Count; i++)
+				{
+					string id = ((NodeService)services.Items[i]).ServiceID;
+					services.SetItemChecked(i, id == first || id == second);
+				}
+				Gui.Get<Button>(screen, "cmdSave").PerformClick();
+			});
+			string accountID = null;
+			foreach (NodeAccount a in accounts.GetNodeAccounts())
+				if (a.UserID == userID)
+					accountID = a.AccountID;
+			NodeAccount saved = accounts.GetNodeAccount(accountID);
+			Assert.Equal(1440, saved.ExcpirationPeriod);
+			Assert.Equal(NodeAccount.AuthenticationMethodType.Password, saved.AuthenticationMethod);
+			Assert.Equal(2, new NodeService().GetNodeServicesByAccount(accountID).Count);
+
+			Gui.On(() =>
+			{
+				Assert.Equal(accountID, Gui.Get<ListBox>(screen, "lstAccounts").SelectedValue);
+				Gui.Get<TextBox>(screen, "txtCredential").Text = "changed";
+				Gui.Get<CheckBox>(screen, "chkActive").Checked = false;
+				Gui.Get<Button>(screen, "cmdSave").PerformClick();
+			});
+			Assert.Equal("changed", accounts.GetNodeAccount(accountID).Credential);
+			Assert.False(accounts.GetNodeAccount(accountID).Active);
+
+			Gui.On(() => Gui.Get<Button>(screen, "cmdNew").PerformClick());
+			Assert.Equal("NodeAdmin", Gui.Answer(() => Gui.Get<Button>(screen, "cmdSave").PerformClick(), "OK"));
+
+			Gui.On(() => Gui.Get<ListBox>(screen, "lstAccounts").SelectedValue = accountID);
+			Gui.Answer(() => Gui.Get<Button>(screen, "cmdDelete").PerformClick(), "OK");
+			Assert.True(Gui.Until(() => accounts.GetNodeAccount(accountID) == null));
+		}
+
+		[Fact]
+		public void ServiceScreenCreatesEditsImportsAndDeletes()
+		{
+			string name = TestNode.Unique("svc");
+			string flow = TestNode.Unique("flow");
+			NodeService services = new NodeService();
+
+			Service screen = Gui.Open("cmdService", Service.GetInstance);
+			Gui.On(() =>
+			{
+				Gui.Get<Button>(screen, "cmdNew").PerformClick();
+				Gui.Get<TextBox>(screen, "txtName").Text = name;
+				Gui.Get<ComboBox>(screen, "cboType").Text = "Query";
+				Gui.Get<TextBox>(screen, "txtDataFlow").Text = "FRS";
+				Gui.Get<TextBox>(screen, "txtDescription").Text = "made on the screen";
+				Gui.Get<CheckBox>(screen, "chkActive").Checked = true;
+				Gui.Get<Button>(screen, "cmdSave").PerformClick();
+			});
+			Assert.Contains(name, services.GetServices("Query"));
+
+			Gui.On(() =>
+			{
+				Gui.Get<CheckBox>(screen, "chkActive").Checked = false;
+				Gui.Get<Button>(screen, "cmdSave").PerformClick();
+			});
+			Assert.DoesNotContain(name, services.GetServices("Query"));
+
+			Gui.On(() =>
+			{
+				Gui.Get<Button>(screen, "cmdNew").PerformClick();
+				Gui.Get<ComboBox>(screen, "cboType").Text = "Interfaces";
+				Gui.Get<TextBox>(screen, "txtDataFlow").Text = flow;
+				Gui.Get<TextBox>(screen, "txtDataSource").Text = new NodeAccount().externalURL + "?wsdl";
+				Gui.Get<Button>(screen, "cmdImport").PerformClick();
+			});
+			string imported = string.Empty;
+			foreach (NodeService s in services.GetNodeServices())
+				if (s.DataFlow == flow)
+					imported += s.ServiceName + " ";
+			foreach (string method in new string[] { "NodePing", "Authenticate", "GetServices", "Submit", "Notify", "Solicit", "Query", "Execute", "GetStatus", "Download" })
+				Assert.Contains(method + " ", imported);
+			Assert.Equal(10, imported.Split(' ').Length - 1);
+
+			string id = null;
+			foreach (NodeService s in services.GetNodeServices())
+				if (s.ServiceName == name)
+					id = s.ServiceID;
+			Gui.On(() => Gui.Get<ListBox>(screen, "lstServices").SelectedValue = id);
+			Gui.Answer(() => Gui.Get<Button>(screen, "cmdDelete").PerformClick(), "OK");
+			Assert.True(Gui.Until(() => { NodeService read = new NodeService(); read.GetNodeServiceData(id, string.Empty); return read.ServiceID != id; }));
+		}
+	}
+}
