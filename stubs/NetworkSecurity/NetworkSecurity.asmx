@@ -1,1 +1,2 @@
+<%-- Stand-in for the CDX Network Authentication Service that cdxSecurity calls. --%>
 <%@ WebService Language="C#" Class="NetworkSecurity.NetworkSecurity" %>

@@ -1,3 +1,4 @@
+// Stand-in for SQL Server: one client's TDS session, its batches and stored-procedure calls handed to MariaDB.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
