@@ -137,7 +137,7 @@ END//
 CREATE PROCEDURE NODE_GetAuthentication(OUT AccountID VARCHAR(36), IN UserID VARCHAR(255), IN Credential VARCHAR(255))
 BEGIN
     SET AccountID = (SELECT a.AccountID FROM NODE_Account a
-        WHERE a.UserID = UserID AND a.Credential = Credential AND a.Active = 1);
+        WHERE a.UserID = UserID AND a.Credential = BINARY Credential AND a.Active = 1);
 END//
 
 -- Maps a user id that the sign-in service vouched for to an active node account.

@@ -215,7 +215,7 @@ namespace Fenrofen.Web.NodeEngine
             }                   
 
             LogUserRequest(accId,
-							"Submit",
+							"Notify",
 							userId);
             return transactionId;
         }

@@ -418,12 +418,10 @@ namespace Node.Data
 					AffiliationDataType aff = new AffiliationDataType();
 					aff.AffiliationTypeText = FormatDBNullString(ind["AffiliationTypeText"]);
 					// The affiliation dates are assigned only for non-null columns.
-					// AffiliationStartDateSpecified is left false here, and that flag decides
-					// whether the date element is written.
 					if (ind["AffiliationStartDate"] != DBNull.Value)
-					{ aff.AffiliationStartDate = FormatDBNullDateTime(ind["AffiliationStartDate"]); }
+					{ aff.AffiliationStartDate = FormatDBNullDateTime(ind["AffiliationStartDate"]); aff.AffiliationStartDateSpecified = true; }
 					if (ind["AffiliationEndDate"] != DBNull.Value)
-					{ aff.AffiliationEndDate = FormatDBNullDateTime(ind["AffiliationEndDate"]); }
+					{ aff.AffiliationEndDate = FormatDBNullDateTime(ind["AffiliationEndDate"]); aff.AffiliationEndDateSpecified = true; }
 					indDetail.Affiliation = aff;
 
 					PhoneFaxEmailDataType pfe = new PhoneFaxEmailDataType();
@@ -459,9 +457,9 @@ namespace Node.Data
 					AffiliationDataType aff = new AffiliationDataType();
 					aff.AffiliationTypeText = FormatDBNullString(org["AffiliationTypeText"]);
 					if (org["AffiliationStartDate"] != DBNull.Value)
-					{ aff.AffiliationStartDate = DateTime.Parse((string)org["AffiliationStartDate"]); }
+					{ aff.AffiliationStartDate = DateTime.Parse((string)org["AffiliationStartDate"]); aff.AffiliationStartDateSpecified = true; }
 					if (org["AffiliationEndDate"] != DBNull.Value)
-					{ aff.AffiliationEndDate = DateTime.Parse((string)org["AffiliationEndDate"]); }
+					{ aff.AffiliationEndDate = DateTime.Parse((string)org["AffiliationEndDate"]); aff.AffiliationEndDateSpecified = true; }
 					orgDetail.Affiliation = aff;
 
 					PhoneFaxEmailDataType pfe = new PhoneFaxEmailDataType();
@@ -512,29 +510,29 @@ namespace Node.Data
 					{ geo.LongitudeMeasure = FormatDBNullDecimal(cords[0]["LongitudeMeasure"]); }
 					geo.HorizontalAccuracyMeasure = FormatDBNullString(cords[0]["HorizontalAccuracyMeasure"]);
 					if (cords[0]["HorizontalCollectionMethodText"] != DBNull.Value)
-					{ geo.HorizontalCollectionMethodText = ConvertToHorizontalMethodDataType(cords[0]["HorizontalCollectionMethodText"]); }
+					{ geo.HorizontalCollectionMethodText = ConvertToHorizontalMethodDataType(cords[0]["HorizontalCollectionMethodText"]); geo.HorizontalCollectionMethodTextSpecified = true; }
 					if (cords[0]["HorizontalReferenceDatumName"] != DBNull.Value)
-					{ geo.HorizontalReferenceDatumName = ConvertToHorizontalDatumDataType(cords[0]["HorizontalReferenceDatumName"]); }
+					{ geo.HorizontalReferenceDatumName = ConvertToHorizontalDatumDataType(cords[0]["HorizontalReferenceDatumName"]); geo.HorizontalReferenceDatumNameSpecified = true; }
 					geo.SourceMapScaleNumber = FormatDBNullString(cords[0]["SourceMapScaleNumber"]);
 					if (cords[0]["ReferencePointText"] != DBNull.Value)
-					{ geo.ReferencePointText = ConvertToReferencePointDataType(cords[0]["ReferencePointText"]); }
+					{ geo.ReferencePointText = ConvertToReferencePointDataType(cords[0]["ReferencePointText"]); geo.ReferencePointTextSpecified = true; }
 					if (cords[0]["DataCollectionDate"] != DBNull.Value)
-					{ geo.DataCollectionDate = FormatDBNullDateTime(cords[0]["DataCollectionDate"]); }
+					{ geo.DataCollectionDate = FormatDBNullDateTime(cords[0]["DataCollectionDate"]); geo.DataCollectionDateSpecified = true; }
 					if (cords[0]["GeometricTypeName"] != DBNull.Value)
-					{ geo.GeometricTypeName = ConvertToGeometricDataType(cords[0]["GeometricTypeName"]); }
+					{ geo.GeometricTypeName = ConvertToGeometricDataType(cords[0]["GeometricTypeName"]); geo.GeometricTypeNameSpecified = true; }
 					geo.LocationCommentsText = FormatDBNullString(cords[0]["LocationCommentsText"]);
 					if (cords[0]["VerticalCollectionMethodText"] != DBNull.Value)
-					{ geo.VerticalCollectionMethodText = ConvertToVerticalMethodDataType(cords[0]["VerticalCollectionMethodText"]); }
+					{ geo.VerticalCollectionMethodText = ConvertToVerticalMethodDataType(cords[0]["VerticalCollectionMethodText"]); geo.VerticalCollectionMethodTextSpecified = true; }
 					if (cords[0]["VerticalMeasure"] != DBNull.Value)
-					{ geo.VerticalMeasure = FormatDBNullDecimal(cords[0]["VerticalMeasure"]); }
+					{ geo.VerticalMeasure = FormatDBNullDecimal(cords[0]["VerticalMeasure"]); geo.VerticalMeasureSpecified = true; }
 					geo.VerticalAccuracyMeasure = FormatDBNullString(cords[0]["VerticalAccuracyMeasure"]);
 					if (cords[0]["VerticalReferenceDatumName"] != DBNull.Value)
-					{ geo.VerticalReferenceDatumName = ConvertToVerticalDatumDataType(cords[0]["VerticalReferenceDatumName"]); }
+					{ geo.VerticalReferenceDatumName = ConvertToVerticalDatumDataType(cords[0]["VerticalReferenceDatumName"]); geo.VerticalReferenceDatumNameSpecified = true; }
 					geo.DataSourceName = FormatDBNullString(cords[0]["DataSourceName"]);
 					geo.CoordinateDataSourceName = FormatDBNullString(cords[0]["CoordinateDataSourceName"]);
 					geo.SubEntityIdentifier = FormatDBNullString(cords[0]["SubEntityIdentifier"]);
 					if (cords[0]["SubEntityTypeName"] != DBNull.Value)
-					{ geo.SubEntityTypeName = ConvertToSubEntityDataType(cords[0]["SubEntityTypeName"]); }
+					{ geo.SubEntityTypeName = ConvertToSubEntityDataType(cords[0]["SubEntityTypeName"]); geo.SubEntityTypeNameSpecified = true; }
 					facilitySite.GeographicCoordinates = geo;
 				}
 				faclist.Add(facilitySite);
@@ -678,15 +676,13 @@ namespace Node.Data
 
 		private GeometricDataType ConvertToGeometricDataType(Object val)
 		{
-			// Every input, known or not, returns the same member. The member written to XML does
-			// not depend on the column value.
 			switch (val.ToString().ToUpper().Trim())
 			{
 				case "POINT": return GeometricDataType.POINT;
-				case "LINE": return GeometricDataType.POINT;
-				case "AREA": return GeometricDataType.POINT;
-				case "REGION": return GeometricDataType.POINT;
-				case "ROUTE": return GeometricDataType.POINT;
+				case "LINE": return GeometricDataType.LINE;
+				case "AREA": return GeometricDataType.AREA;
+				case "REGION": return GeometricDataType.REGION;
+				case "ROUTE": return GeometricDataType.ROUTE;
 				default: return GeometricDataType.POINT;
 			}
 		}
@@ -703,14 +699,16 @@ namespace Node.Data
 
 		private HorizontalDatumDataType ConvertToHorizontalDatumDataType(Object val)
 		{
-			// A null column gives NAD83, "NAD27" gives NAD27, and every other value, including
-			// "NAD83" itself, gives WGS84.
+			// A null column gives NAD83, "NAD27" gives NAD27, "NAD83" gives NAD83, and every
+			// other value gives WGS84.
 			if (val == DBNull.Value)
 			{
 				return HorizontalDatumDataType.NAD83;
 			}
 			else if (val.ToString().ToUpper().Trim() == HorizontalDatumDataType.NAD27.ToString())
 			{ return HorizontalDatumDataType.NAD27; }
+			else if (val.ToString().ToUpper().Trim() == HorizontalDatumDataType.NAD83.ToString())
+			{ return HorizontalDatumDataType.NAD83; }
 			else
 			{ return HorizontalDatumDataType.WGS84; }
 		}
@@ -744,13 +742,12 @@ namespace Node.Data
 
 		private VerticalDatumDataType ConvertToVerticalDatumDataType(Object val)
 		{
-			// All inputs return NAVD88, so the column value does not change what is written.
 			switch (val.ToString().ToUpper().Trim())
 			{
 				case "NAVD88": return VerticalDatumDataType.NAVD88;
-				case "NGVD29": return VerticalDatumDataType.NAVD88;
-				case "MEANSEALEVEL": return VerticalDatumDataType.NAVD88;
-				case "LOCALTIDALDATUM": return VerticalDatumDataType.NAVD88;
+				case "NGVD29": return VerticalDatumDataType.NGVD29;
+				case "MEANSEALEVEL": return VerticalDatumDataType.MEANSEALEVEL;
+				case "LOCALTIDALDATUM": return VerticalDatumDataType.LOCALTIDALDATUM;
 				default: return VerticalDatumDataType.NAVD88;
 			}
 		}
@@ -809,23 +806,21 @@ namespace Node.Data
 
 		private SubEntityDataType ConvertToSubEntityDataType(Object val)
 		{
-			// All inputs return SAMPLINGPOINT, so the column value does not change what is
-			// written.
 			switch (val.ToString().ToUpper().Trim())
 			{
-				case "POINTOFRECORD": return SubEntityDataType.SAMPLINGPOINT;
-				case "BOUNDRYPOINT": return SubEntityDataType.SAMPLINGPOINT;
+				case "POINTOFRECORD": return SubEntityDataType.POINTOFRECORD;
+				case "BOUNDRYPOINT": return SubEntityDataType.BOUNDRYPOINT;
 				case "SAMPLINGPOINT": return SubEntityDataType.SAMPLINGPOINT;
-				case "ENDOFDISCHARGEPOINT": return SubEntityDataType.SAMPLINGPOINT;
-				case "WELLHEAD": return SubEntityDataType.SAMPLINGPOINT;
-				case "TRANSECTORIGIN": return SubEntityDataType.SAMPLINGPOINT;
-				case "GRIDORIGIN": return SubEntityDataType.SAMPLINGPOINT;
-				case "STACK": return SubEntityDataType.SAMPLINGPOINT;
-				case "SPILLS": return SubEntityDataType.SAMPLINGPOINT;
-				case "SLUDGE": return SubEntityDataType.SAMPLINGPOINT;
-				case "LANDFILL": return SubEntityDataType.SAMPLINGPOINT;
-				case "EMERGENCYOVERFLOW": return SubEntityDataType.SAMPLINGPOINT;
-				case "INCINERATOR": return SubEntityDataType.SAMPLINGPOINT;
+				case "ENDOFDISCHARGEPOINT": return SubEntityDataType.ENDOFDISCHARGEPOINT;
+				case "WELLHEAD": return SubEntityDataType.WELLHEAD;
+				case "TRANSECTORIGIN": return SubEntityDataType.TRANSECTORIGIN;
+				case "GRIDORIGIN": return SubEntityDataType.GRIDORIGIN;
+				case "STACK": return SubEntityDataType.STACK;
+				case "SPILLS": return SubEntityDataType.SPILLS;
+				case "SLUDGE": return SubEntityDataType.SLUDGE;
+				case "LANDFILL": return SubEntityDataType.LANDFILL;
+				case "EMERGENCYOVERFLOW": return SubEntityDataType.EMERGENCYOVERFLOW;
+				case "INCINERATOR": return SubEntityDataType.INCINERATOR;
 				default: return SubEntityDataType.SAMPLINGPOINT;
 			}
 		}

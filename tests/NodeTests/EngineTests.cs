@@ -210,14 +210,28 @@ namespace NodeTests
 			Assert.Equal("S", site.SelectSingleNode("EnvironmentalInterestDetails/FederalStateInterestIndicator").InnerText);
 			Assert.Equal("1999-05-01", site.SelectSingleNode("EnvironmentalInterestDetails/EnvironmentalInterestStartDate").InnerText);
 			Assert.Equal("Pat Example", site.SelectSingleNode("IndividualDetails/Individual/IndividualFullName").InnerText);
+			Assert.Equal("2001-02-03", site.SelectSingleNode("IndividualDetails/Affiliation/AffiliationStartDate").InnerText);
+			Assert.Equal("2005-06-07", site.SelectSingleNode("IndividualDetails/Affiliation/AffiliationEndDate").InnerText);
 			Assert.Equal("PO Box 7", site.SelectSingleNode("MailingAddress/MailingAddressText").InnerText);
 			Assert.Equal("332800", site.SelectSingleNode("NAICSCodeDetails/NAICSCode").InnerText);
 			Assert.Equal("PRIMARY", site.SelectSingleNode("NAICSCodeDetails/NAICSPrimaryIndicator").InnerText);
 			Assert.Equal("Acme Holdings Inc", site.SelectSingleNode("OrganizationDetails/Organization/OrganizationFormalName").InnerText);
+			Assert.Equal("1998-07-01", site.SelectSingleNode("OrganizationDetails/Affiliation/AffiliationStartDate").InnerText);
+			Assert.Equal("2006-08-09", site.SelectSingleNode("OrganizationDetails/Affiliation/AffiliationEndDate").InnerText);
 			Assert.Equal("3400", site.SelectSingleNode("SICCodeDetails/SICCode").InnerText);
 			Assert.Equal("SECONDARY", site.SelectSingleNode("SICCodeDetails/SICPrimaryIndicator").InnerText);
 			Assert.Equal("47.037872", site.SelectSingleNode("GeographicCoordinates/LatitudeMeasure").InnerText);
 			Assert.Equal("-122.900696", site.SelectSingleNode("GeographicCoordinates/LongitudeMeasure").InnerText);
+			XmlNode geo = site.SelectSingleNode("GeographicCoordinates");
+			Assert.Equal("GPS - UNSPECIFIED", geo.SelectSingleNode("HorizontalCollectionMethodText").InnerText);
+			Assert.Equal("NAD83", geo.SelectSingleNode("HorizontalReferenceDatumName").InnerText);
+			Assert.Equal("FACILITY CENTROID", geo.SelectSingleNode("ReferencePointText").InnerText);
+			Assert.Equal("2002-06-30", geo.SelectSingleNode("DataCollectionDate").InnerText);
+			Assert.Equal("LINE", geo.SelectSingleNode("GeometricTypeName").InnerText);
+			Assert.Equal("ALTIMETRY", geo.SelectSingleNode("VerticalCollectionMethodText").InnerText);
+			Assert.Equal("12.500", geo.SelectSingleNode("VerticalMeasure").InnerText);
+			Assert.Equal("NGVD29", geo.SelectSingleNode("VerticalReferenceDatumName").InnerText);
+			Assert.Equal("STACK", geo.SelectSingleNode("SubEntityTypeName").InnerText);
 			Assert.Equal("2004-03-15", site.SelectSingleNode("LastReportedDate").InnerText);
 		}
 

@@ -79,6 +79,7 @@ namespace NodeTests
 			{
 				Thread.Sleep(100);
 				string caption = null;
+				Form dialog = null;
 				On(() =>
 				{
 					foreach (Form form in Application.OpenForms)
@@ -89,6 +90,7 @@ namespace NodeTests
 							if (c is Button && c.Text == buttonText)
 							{
 								caption = form.Text;
+								dialog = form;
 								if (fill != null)
 									fill(form);
 								((Button)c).PerformClick();
@@ -97,7 +99,11 @@ namespace NodeTests
 					}
 				});
 				if (caption != null)
+				{
+					// The caller's code after the dialog runs once the dialog's own loop has ended.
+					Until(() => { bool open = false; On(() => open = dialog.Modal); return !open; });
 					return caption;
+				}
 			}
 			throw new TimeoutException("No dialog with a " + buttonText + " button.");
 		}

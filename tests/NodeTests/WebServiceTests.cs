@@ -48,6 +48,8 @@ namespace NodeTests
 			Assert.Equal(36, m_token.Length);
 			Assert.Equal(m_accountID, new NodeAccount().ValidateSecurityToken(m_token));
 			Assert.Equal("E_UnknownUser", Fault(() => m_node.Authenticate(m_userID, "guess", "password")));
+			Assert.Equal("E_UnknownUser", Fault(() => m_node.Authenticate(m_userID, "Secret", "password")));
+			Assert.Equal("E_UnknownUser", Fault(() => m_node.Authenticate(m_userID, "secret ", "password")));
 		}
 
 		[Fact]
@@ -117,6 +119,7 @@ namespace NodeTests
 			string id = m_node.Notify(m_token, "http://127.0.0.1/other", "FRS", new NodeDocument[] { Document("event.xml", "<event/>") });
 			Assert.Equal("Notify", tran.GetNodeTransactions(string.Empty, id)[0].MethodName);
 			Assert.Equal("<event/>", Encoding.UTF8.GetString(tran.GetDocuments(id, true)[0].dataStream));
+			Assert.Contains(new NodeAccount().GetLog(m_userID, DateTime.Today, DateTime.Today.AddDays(1)).Tables[0].Select(), r => (string)r["Method"] == "Notify");
 
 			string plain = m_node.Notify(m_token, "http://127.0.0.1/other", "FRS", new NodeDocument[0]);
 			Assert.Equal(0, tran.GetNodeTransactions(string.Empty, plain)[0].DocCount);
