@@ -389,7 +389,8 @@ namespace Fenrofen.Windows.NodeAdmin
 			// 
 			// txtDataFlowUpload
 			// 
-			this.txtDataFlowUpload.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+			this.txtDataFlowUpload.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
 			this.txtDataFlowUpload.Location = new System.Drawing.Point(84, 44);
 			this.txtDataFlowUpload.Name = "txtDataFlowUpload";
 			this.txtDataFlowUpload.Size = new System.Drawing.Size(392, 21);
@@ -430,7 +431,8 @@ namespace Fenrofen.Windows.NodeAdmin
 			// 
 			// txtDocName
 			// 
-			this.txtDocName.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+			this.txtDocName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
 			this.txtDocName.Location = new System.Drawing.Point(84, 18);
 			this.txtDocName.Name = "txtDocName";
 			this.txtDocName.Size = new System.Drawing.Size(568, 21);
@@ -872,7 +874,7 @@ namespace Fenrofen.Windows.NodeAdmin
 
 				// This cast assumes the form's MDI parent is the MDI window.
 				MDI mdi						= (MDI)base.MdiParent;
-				mdi.SetSeledtedTab(3);
+				mdi.SetSeledtedTab(2);
 				transaction.Show();
 
 				// Details are loaded after Show, so the form is visible before it is filled.
@@ -936,7 +938,6 @@ namespace Fenrofen.Windows.NodeAdmin
 			txtDataType.Text			  = "";
 			txtDocDetialName.Text		  = "";
 			txtDocName.Text				  = "";
-			txtMethod.Text				  = "";
 			txtSize.Text				  = "";
 			listTrans.Items.Clear();
 

@@ -642,6 +642,7 @@ namespace Fenrofen.Windows.NodeAdmin
 			this.cmDelete.Index = 1;
 			this.cmDelete.ShowShortcut = false;
 			this.cmDelete.Text = "Delete...";
+			this.cmDelete.Click += new System.EventHandler(this.cmDelete_Click);
 			// 
 			// Transaction
 			// 
@@ -830,9 +831,11 @@ namespace Fenrofen.Windows.NodeAdmin
 					cmdProcess.Enabled = true;
 
 				// ProcessedOn is written only when its year is after 2000. Earlier values are
-				// taken as "not yet processed" and leave the label's text as it was.
+				// taken as "not yet processed" and empty the label.
 				if(m_tranDetails.ProcessedOn.Year > 2000)
 					txtProcessedOn.Text = m_tranDetails.ProcessedOn.ToString();
+				else
+					txtProcessedOn.Text = "";
 
 				if(m_tranDetails.DocCount > 0)
 				{
@@ -914,6 +917,25 @@ namespace Fenrofen.Windows.NodeAdmin
 				System.Windows.Forms.MessageBox.Show("Please select a file.");
 		}
 
+		private void cmDelete_Click(object sender, System.EventArgs e)
+		{
+			if(listDocs.SelectedItems.Count == 1)
+			{
+				System.Windows.Forms.DialogResult result;
+				result=MessageBox.Show("Are you sure you want to delete this document?",DEFAULT_MESSAGE_CAPTION,
+					System.Windows.Forms.MessageBoxButtons.OKCancel);
+
+				if(result ==System.Windows.Forms.DialogResult.OK)
+				{
+					Cursor.Current = Cursors.WaitCursor;
+					if(!m_tran.DeleteDocument((string)listDocs.SelectedItems[0].Tag))
+						MessageBox.Show("The document could not be deleted.", DEFAULT_MESSAGE_CAPTION);
+					LoadTransactionDetail(m_tranDetails.TransactionID);
+					Cursor.Current = Cursors.Default;
+				}
+			}
+		}
+
 		private void listDocs_DoubleClick(object sender, System.EventArgs e)
 		{
 			if(listDocs.SelectedItems.Count == 1)
@@ -929,8 +951,8 @@ namespace Fenrofen.Windows.NodeAdmin
 
 				// This form must be an MDI child of MDI, or the cast fails.
 				MDI mainForm = (MDI)MdiParent; 
-				// Switches the main form's tab to index 2 before showing the document.
-				mainForm.SetSeledtedTab(2);
+				// Switches the main form's tab to index 1 before showing the document.
+				mainForm.SetSeledtedTab(1);
 				frmDoc.Show();
 				frmDoc.LoadDocumentDetail(this.listDocs.SelectedItems[0].Tag.ToString());
 				frmDoc.BringToFront();

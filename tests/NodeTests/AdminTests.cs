@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -83,9 +84,24 @@ namespace NodeTests
 			{
 				screen.LoadTransactionDetail(pending);
 				Assert.False(Gui.Get<Button>(screen, "cmdProcess").Enabled);
-				Assert.Single(Gui.Get<NodeListView>(screen, "listDocs").Items);
+				NodeListView docs = Gui.Get<NodeListView>(screen, "listDocs");
+				Assert.Single(docs.Items);
+				docs.Items[0].Selected = true;
+				Gui.DoubleClick(docs);
+				Assert.Equal(docs.Items[0].Tag, Gui.Field<string>(Document.GetInstance(), "m_documentID"));
+				Assert.Equal(Color.LightGray, Gui.Get<Button>(Gui.Mdi, "cmdDocument").BackColor);
+			});
+			string result = null;
+			Gui.On(() => result = (string)Gui.Get<NodeListView>(screen, "listDocs").Items[0].Tag);
+			Assert.Equal("NodeAdmin", Gui.Answer(() => Gui.Field<ContextMenu>(screen, "cmDocs").MenuItems[1].PerformClick(), "OK"));
+			Assert.DoesNotContain(tran.GetDocuments(), d => d.documentID == result);
+			Gui.On(() =>
+			{
+				Assert.Empty(Gui.Get<NodeListView>(screen, "listDocs").Items);
+				Assert.NotEqual(string.Empty, Gui.Get<Label>(screen, "txtProcessedOn").Text);
 
 				screen.LoadTransactionDetail(received);
+				Assert.Equal(string.Empty, Gui.Get<Label>(screen, "txtProcessedOn").Text);
 				ComboBox status = Gui.Get<ComboBox>(screen, "cboStatus");
 				status.SelectedIndex = status.FindString("Completed");
 				Gui.Get<Button>(screen, "cmdSaveStatus").PerformClick();
@@ -107,6 +123,11 @@ namespace NodeTests
 			File.WriteAllText(path, "<upload/>");
 
 			Document screen = Gui.Open("cmdDocument", Document.GetInstance);
+			Gui.On(() =>
+			{
+				Assert.InRange(Gui.Get<TextBox>(screen, "txtDocName").Top - Gui.Get<Label>(screen, "label11").Top, -4, 4);
+				Assert.InRange(Gui.Get<TextBox>(screen, "txtDataFlowUpload").Top - Gui.Get<Label>(screen, "label1").Top, -4, 4);
+			});
 			Assert.Equal(string.Empty, Gui.Answer(() => Gui.Get<Button>(screen, "cmdUpload").PerformClick(), "OK"));
 			Gui.On(() =>
 			{
@@ -134,10 +155,19 @@ namespace NodeTests
 				foreach (ListViewItem item in Gui.Get<NodeListView>(dialog, "listTransactions").Items)
 					item.Checked = (string)item.Tag == first;
 			});
-			Gui.On(() => Assert.Equal(first, Gui.Get<NodeListView>(screen, "listTrans").Items[0].Tag));
+			Gui.On(() =>
+			{
+				NodeListView links = Gui.Get<NodeListView>(screen, "listTrans");
+				Assert.Equal(first, links.Items[0].Tag);
+				links.Items[0].Selected = true;
+				Gui.DoubleClick(links);
+				Assert.Equal(first, Gui.Field<NodeTransaction>(Transaction.GetInstance(), "m_tranDetails").TransactionID);
+				Assert.Equal(Color.LightGray, Gui.Get<Button>(Gui.Mdi, "cmdTransaction").BackColor);
+			});
 
 			Gui.Answer(() => Gui.Get<Button>(screen, "cmdDelete").PerformClick(), "OK");
 			Assert.True(Gui.Until(() => tran.GetNodeTransactions(uploaded.documentID).Count == 0));
+			Gui.On(() => Assert.Equal("Name:", Gui.Get<Label>(screen, "txtMethod").Text));
 			Assert.DoesNotContain(tran.GetDocuments(), d => d.documentID == uploaded.documentID);
 		}
 

@@ -48,6 +48,22 @@ namespace NodeTests
 		}
 
 		/// <summary>
+		/// A screen's own field, for what is no control: a context menu, the record shown.
+		/// </summary>
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+		}
+
+		/// <summary>
+		/// Double-clicks a control, as the mouse would, through its DoubleClick event.
+		/// </summary>
+		public static void DoubleClick(Control control)
+		{
+			typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+		}
+
+		/// <summary>
 		/// Clicks one of the MDI's screen buttons and returns the screen it opened.
 		/// </summary>
 		public static T Open<T>(string button, Func<T> instance) where T : Form
