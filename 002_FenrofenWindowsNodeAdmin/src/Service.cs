@@ -334,7 +334,7 @@ namespace Fenrofen.Windows.NodeAdmin
 			NodeService service = lstServices.SelectedItem as NodeService;
 			if(service == null)
 				return;
-			m_service.GetNodeServiceData(service.ServiceID, string.Empty);
+			m_service = service;
 			txtName.Text = m_service.ServiceName;
 			cboType.Text = m_service.ServiceTypeName;
 			txtDataFlow.Text = m_service.DataFlow;

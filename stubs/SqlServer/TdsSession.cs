@@ -34,7 +34,7 @@ namespace SqlServerStub
 	// One client connection: TDS 7.4 without encryption, backed by one MariaDB connection.
 	sealed class TdsSession
 	{
-		const byte IntN = 0x26, GuidN = 0x24, BitN = 0x68, DecimalN = 0x6A, NumericN = 0x6C, FltN = 0x6D, MoneyN = 0x6E, DateTimeN = 0x6F;
+		const byte IntN = 0x26, BitN = 0x68, DecimalN = 0x6A, NumericN = 0x6C, FltN = 0x6D, DateTimeN = 0x6F;
 		const byte Image = 0x22, Text = 0x23, NText = 0x63, BigVarBinary = 0xA5, BigVarChar = 0xA7, BigBinary = 0xAD, BigChar = 0xAF, NVarChar = 0xE7, NChar = 0xEF;
 		const int Max = 0xFFFF;
 		const byte TokDone = 0xFD, TokDoneProc = 0xFE, TokDoneInProc = 0xFF;
@@ -509,7 +509,7 @@ namespace SqlServerStub
 			TdsType t;
 			switch (type)
 			{
-				case IntN: case BitN: case FltN: case MoneyN: case DateTimeN: case GuidN:
+				case IntN: case BitN: case FltN: case DateTimeN:
 					return new TdsType(type, m[p++]);
 				case DecimalN: case NumericN:
 					t = new TdsType(type, m[p], m[p + 1], m[p + 2]);
@@ -593,10 +593,6 @@ namespace SqlServerStub
 					return b[0] != 0;
 				case FltN:
 					return b.Length == 4 ? BitConverter.ToSingle(b, 0) : (object)BitConverter.ToDouble(b, 0);
-				case MoneyN:
-					return (b.Length == 4 ? BitConverter.ToInt32(b, 0) : (long)BitConverter.ToInt32(b, 0) << 32 | BitConverter.ToUInt32(b, 4)) / 10000m;
-				case GuidN:
-					return new Guid(b).ToString();
 				case DateTimeN:
 					if (b.Length == 4)
 						return s_base.AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2));
