@@ -862,11 +862,11 @@ namespace Fenrofen.Windows.NodeAdmin
 		{
 			if(listTrans.SelectedItems.Count == 1)
 			{
-				// One Transaction form is reused if it already exists. Otherwise a new one is
+				// One Transaction form is reused if it is still open. Otherwise a new one is
 				// created under the same MDI parent.
 				Transaction transaction	= Transaction.GetInstance();
 
-				if(transaction == null)
+				if(transaction == null || transaction.IsDisposed)
 				{
 					transaction				= new Transaction();
 					transaction.MdiParent	= MdiParent;

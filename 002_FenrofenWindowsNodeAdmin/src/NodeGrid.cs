@@ -133,16 +133,16 @@ namespace Fenrofen.Windows.NodeAdmin
 			}
 
 
-			// Mono's DataGrid starts an edit when it gets the focus if its list takes new rows, and
-			// throws when there are no rows yet; this grid is read-only, so its list takes none.
-			if (this.DataSource is System.Data.DataTable)
-				((System.Data.DataTable)this.DataSource).DefaultView.AllowNew = false;
-
 			this.gridStyleDefault.MappingName = mappingName;
 			// Clearing and re-adding the table style makes the grid apply the new mapping name and
 			// column widths.
 			this.TableStyles.Clear();
 			this.TableStyles.Add(gridStyleDefault);
+			// Mono's DataGrid starts an edit when it gets the focus if its list takes new rows, and
+			// throws when there are no rows yet; this grid is read-only, so its list takes none.
+			// This comes after the table style, or the edit box of the default layout stays.
+			if (this.DataSource is System.Data.DataTable)
+				((System.Data.DataTable)this.DataSource).DefaultView.AllowNew = false;
 			this.gridStyleDefault.DataGrid.Refresh();
 		}
 	}

@@ -941,9 +941,9 @@ namespace Fenrofen.Windows.NodeAdmin
 			if(listDocs.SelectedItems.Count == 1)
 			{
 				// Reuses the open Document form if one exists, and makes a new MDI child only when
-				// there is none.
+				// there is none or it was closed.
 				Document frmDoc = Document.GetInstance();
-				if(frmDoc == null)
+				if(frmDoc == null || frmDoc.IsDisposed)
 				{
 					frmDoc = new Document();
 					frmDoc.MdiParent = this.MdiParent;

@@ -62,9 +62,12 @@ namespace NodeTests
 			string pending = tran.SaveTransaction(accountID, "getFacilityByZipCode", new string[] { "WA", "98501" }, string.Empty, "FRS", NodeTransaction.RequestStatus.Pending);
 			string received = tran.SaveTransaction(accountID, "Submit", null, string.Empty, "FRS", NodeTransaction.RequestStatus.Received);
 
+			Document closed = Gui.Open("cmdDocument", Document.GetInstance);
+			Gui.On(closed.Close);
 			Transaction screen = Gui.Open("cmdTransaction", Transaction.GetInstance);
 			Gui.On(() =>
 			{
+				FirstRowIsUncovered(Gui.Get<NodeGrid>(screen, "gridTransactions"));
 				DataTable listed = (DataTable)Gui.Get<NodeGrid>(screen, "gridTransactions").DataSource;
 				Assert.Single(listed.Select("TransactionID = '" + received + "'"));
 				Gui.Get<CheckBox>(screen, "chkPendingOnly").Checked = true;
@@ -88,6 +91,7 @@ namespace NodeTests
 				Assert.Single(docs.Items);
 				docs.Items[0].Selected = true;
 				Gui.DoubleClick(docs);
+				Assert.Contains(Document.GetInstance(), Gui.Mdi.MdiChildren);
 				Assert.Equal(docs.Items[0].Tag, Gui.Field<string>(Document.GetInstance(), "m_documentID"));
 				Assert.Equal(Color.LightGray, Gui.Get<Button>(Gui.Mdi, "cmdDocument").BackColor);
 			});
@@ -122,6 +126,8 @@ namespace NodeTests
 			string path = Path.Combine(Path.GetTempPath(), name);
 			File.WriteAllText(path, "<upload/>");
 
+			Transaction closed = Gui.Open("cmdTransaction", Transaction.GetInstance);
+			Gui.On(closed.Close);
 			Document screen = Gui.Open("cmdDocument", Document.GetInstance);
 			Gui.On(() =>
 			{
@@ -142,9 +148,11 @@ namespace NodeTests
 			Assert.Equal("<upload/>", Encoding.UTF8.GetString(uploaded.dataStream));
 			Assert.Equal("FRS", uploaded.dataFlow);
 
+			screen = Gui.Open("cmdDocument", Document.GetInstance);
 			Gui.On(() =>
 			{
 				Assert.Single(((DataTable)Gui.Get<NodeGrid>(screen, "gridDocuments").DataSource).Select("DocumentID = '" + uploaded.documentID + "'"));
+				FirstRowIsUncovered(Gui.Get<NodeGrid>(screen, "gridDocuments"));
 				screen.LoadDocumentDetail(uploaded.documentID);
 				Assert.Equal(name, Gui.Get<Label>(screen, "txtDocDetialName").Text);
 				Assert.Empty(Gui.Get<NodeListView>(screen, "listTrans").Items);
@@ -161,6 +169,7 @@ namespace NodeTests
 				Assert.Equal(first, links.Items[0].Tag);
 				links.Items[0].Selected = true;
 				Gui.DoubleClick(links);
+				Assert.Contains(Transaction.GetInstance(), Gui.Mdi.MdiChildren);
 				Assert.Equal(first, Gui.Field<NodeTransaction>(Transaction.GetInstance(), "m_tranDetails").TransactionID);
 				Assert.Equal(Color.LightGray, Gui.Get<Button>(Gui.Mdi, "cmdTransaction").BackColor);
 			});
@@ -169,6 +178,16 @@ namespace NodeTests
 			Assert.True(Gui.Until(() => tran.GetNodeTransactions(uploaded.documentID).Count == 0));
 			Gui.On(() => Assert.Equal("Name:", Gui.Get<Label>(screen, "txtMethod").Text));
 			Assert.DoesNotContain(tran.GetDocuments(), d => d.documentID == uploaded.documentID);
+		}
+
+		/// <summary>
+		/// No edit box of the grid sits over a cell its first row shows.
+		/// </summary>
+		private static void FirstRowIsUncovered(NodeGrid grid)
+		{
+			foreach (Control box in grid.Controls)
+				for (int i = 0; box is TextBox && box.Visible && i < grid.TableStyles[0].GridColumnStyles.Count; i++)
+					Assert.False(box.Bounds.IntersectsWith(grid.GetCellBounds(0, i)), "'" + box.Text + "' covers column " + i);
 		}
 
 		[Fact]
@@ -190,6 +209,7 @@ namespace NodeTests
 				Gui.Get<DateTimePicker>(screen, "dtpBefore").Value = DateTime.Today.AddDays(2);
 				Gui.Get<Button>(screen, "cmdUpload").PerformClick();
 				Assert.Empty(((DataTable)Gui.Get<NodeGrid>(screen, "grdResults").DataSource).Select());
+				Gui.Get<NodeGrid>(screen, "grdResults").Focus();
 			});
 		}
 
