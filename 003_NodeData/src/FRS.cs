@@ -51,8 +51,7 @@ namespace Node.Data
 			string stateUSPSCode = parameters[0];
 			string val = parameters[1];
 
-			// After a SqlException the list comes back with no facilities. It is still serialized,
-			// so the caller receives a file with only the root element.
+			// A SqlException, or a failure to write the file, reaches the caller.
 			FacilitySiteList fsList = GetFacilityData(frsb, val, stateUSPSCode, rowId, maxRows);
 			string serializedFacilityData = fsList.SerializeObject(m_path);
 			return serializedFacilityData;
@@ -214,7 +213,7 @@ namespace Node.Data
 				}
 			}
 			catch (SqlException ex)
-			{ EventLog.WriteEntry("NODE", ex.Message); }
+			{ EventLog.WriteEntry("NODE", ex.Message); throw; }
 			return fsList;
 		}
 
@@ -912,19 +911,22 @@ namespace Node.Data
 					// overwriting another's file.
 					string fileName = toFileLocation + System.Guid.NewGuid().ToString() + ".xml";
 					XmlSerializer serializer = new XmlSerializer(typeof(FacilitySiteList));
-					FileStream fs = new FileStream(fileName, System.IO.FileMode.Create);
-					XmlWriter writer = new XmlTextWriter(fs, new System.Text.UTF8Encoding());
-					serializer.Serialize(writer, this);
-					writer.Flush();
-					// Closing the XmlTextWriter also closes the FileStream under it. This is the
-					// only place the file handle is released on success.
-					writer.Close();
-					writer = null;
-					return fileName;
+					using (FileStream fs = new FileStream(fileName, System.IO.FileMode.Create))
+					{
+						XmlWriter writer = new XmlTextWriter(fs, new System.Text.UTF8Encoding());
+						serializer.Serialize(writer, this);
+						writer.Flush();
+						// Closing the XmlTextWriter also closes the FileStream under it; on an
+						// error the using block closes it.
+						writer.Close();
+						writer = null;
+						return fileName;
+					}
 				}
 				catch (Exception ex)
 				{
 					string t = ex.Message;
+					throw;
 				}
 				return string.Empty;
 			}
