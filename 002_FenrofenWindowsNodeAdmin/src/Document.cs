@@ -622,34 +622,37 @@ namespace Fenrofen.Windows.NodeAdmin
 					return;
 				}
 
-				FileStream fs	= new FileStream(txtDocName.Text, FileMode.Open, FileAccess.Read);
-
-  				// An empty file is skipped without any message.
-  				if (fs.Length > 0)
+				using (FileStream fs	= new FileStream(txtDocName.Text, FileMode.Open, FileAccess.Read))
 				{
-					string fileType		= m_tran.GetFileType(Path.GetExtension(txtDocName.Text));
-					string fileContent	= m_tran.GetFileContent(Path.GetExtension(txtDocName.Text));
-                    bool isZip = false;
-                    string extname = Path.GetExtension(txtDocName.Text);
-                    // Only a ".zip" extension, in any case and with surrounding spaces trimmed,
-                    // marks the upload as zipped. The type and content values come from the same
-                    // extension.
-                    if (extname.ToLower().Trim() == ".zip")
-                    {
-                        isZip = true;
-                    }
-
-
-                    // Only the file name, not the full local path, is stored as the document name.
-                    string returnMessage = m_tran.SaveDocument(fs, Path.GetFileName(txtDocName.Text), txtDataFlowUpload.Text, fileContent, fileType, string.Empty, isZip);
-
-					// SaveDocument's reply counts as success only when it is exactly 36
-					// characters, the length of a hyphenated GUID string. Any other reply leaves
-					// the grid as it was, and the user gets no message.
-					if(returnMessage.Length == 36)
+	  				// An empty file is skipped without any message.
+	  				if (fs.Length > 0)
 					{
-						// File save sucessfully
-						LoadDocuments();
+						string fileType		= m_tran.GetFileType(Path.GetExtension(txtDocName.Text));
+						string fileContent	= m_tran.GetFileContent(Path.GetExtension(txtDocName.Text));
+	                    bool isZip = false;
+	                    string extname = Path.GetExtension(txtDocName.Text);
+	                    // Only a ".zip" extension, in any case and with surrounding spaces trimmed,
+	                    // marks the upload as zipped. The type and content values come from the same
+	                    // extension.
+	                    if (extname.ToLower().Trim() == ".zip")
+	                    {
+	                        isZip = true;
+	                    }
+
+
+	                    // Only the file name, not the full local path, is stored as the document name.
+	                    string returnMessage = m_tran.SaveDocument(fs, Path.GetFileName(txtDocName.Text), txtDataFlowUpload.Text, fileContent, fileType, string.Empty, isZip);
+
+						// SaveDocument's reply counts as success only when it is exactly 36
+						// characters, the length of a hyphenated GUID string. Any other reply leaves
+						// the grid as it was, and the user is told.
+						if(returnMessage.Length == 36)
+						{
+							// File save sucessfully
+							LoadDocuments();
+						}
+						else
+							MessageBox.Show(this, "The document could not be saved.", DEFAULT_MESSAGE_CAPTION);
 					}
 				}
 				
@@ -743,8 +746,8 @@ namespace Fenrofen.Windows.NodeAdmin
 
 				saveFile.Title          = "Save File...";
 				saveFile.FileName		= m_doc.NodeDocument.name;
-				opfDialog.DefaultExt	= Path.GetExtension(m_doc.NodeDocument.name);
-				opfDialog.Filter		= "All Files|*.*";
+				saveFile.DefaultExt	= Path.GetExtension(m_doc.NodeDocument.name);
+				saveFile.Filter		= "All Files|*.*";
 
 				if (saveFile.ShowDialog() == DialogResult.OK) 
 				{	
@@ -752,10 +755,8 @@ namespace Fenrofen.Windows.NodeAdmin
 					Cursor.Current			= Cursors.WaitCursor;
 					try
 					{
-						// CreateNew makes File.Open throw if the target file already exists. That
-						// error reaches the user through the message box below, and nothing is
-						// overwritten.
-						FileStream fs				= File.Open(saveFile.FileName, FileMode.CreateNew);
+						// The save dialog has asked before an existing file is overwritten.
+						FileStream fs				= File.Open(saveFile.FileName, FileMode.Create);
 						System.IO.BinaryWriter bw	= new System.IO.BinaryWriter(fs);
 						bw.Write(m_doc.dataStream,0, m_doc.dataStream.Length); 
 						bw.Flush();

@@ -80,8 +80,8 @@ namespace Fenrofen.Windows.NodeAdmin
 		public static Process RunningInstance() 
 		{
 			Process current = Process.GetCurrentProcess();
-			// ProcessName has no path or extension, so any other process with the same executable
-			// name counts as a running instance.
+			// ProcessName has no path or extension, so each process with the same executable name
+			// is checked for the file it runs from.
 			Process[] processes = Process.GetProcessesByName(current.ProcessName);
 
 			//Loop through the running processes in with the same name 
@@ -92,7 +92,7 @@ namespace Fenrofen.Windows.NodeAdmin
 				if (process.Id != current.Id) 
 				{
 					//Make sure that the process is running from the exe file. 
-					if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName.ToString()) 
+					if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName.ToString()) 
 					{
 						//Return the other process instance.  
 						return process; 

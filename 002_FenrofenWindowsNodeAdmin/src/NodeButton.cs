@@ -26,9 +26,8 @@ namespace Fenrofen.Windows.NodeAdmin
 			Color borderColor = Color.White;
 			ButtonBorderStyle borderStyle = ButtonBorderStyle.Solid;
 
-			// The border follows the clip rectangle, not the full bounds, so a partial repaint
-			// draws its border around just the invalidated area.
-			ControlPaint.DrawBorder(e.Graphics, e.ClipRectangle,
+			// The border follows the button's bounds, also on a partial repaint.
+			ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle,
 				borderColor, borderWidth, borderStyle,
 				borderColor, borderWidth, borderStyle,
 				borderColor, borderWidth, borderStyle,

@@ -972,9 +972,10 @@ namespace Fenrofen.Windows.NodeAdmin
 				{
 					if(m_tran.DeleteTransaction(m_tranDetails.TransactionID))
 					{
-						// The details are cleared before the reload because LoadTransactions
-						// rebuilds only the grid and leaves the detail labels untouched.
+						// The details and the transaction they showed are cleared before the reload
+						// because LoadTransactions rebuilds only the grid and leaves them untouched.
 						Cleanup();
+						m_tranDetails = null;
 						LoadTransactions();
 					}
 				}

@@ -25,7 +25,23 @@ namespace NodeTests
 				Assert.Same(mdi, Status.GetInstance().MdiParent);
 				StatusBar bar = Gui.Get<StatusBar>(mdi, "statusMDI");
 				Assert.Equal(new NodeStatus().StatusName, bar.Panels[1].Text);
+
+				// A partial repaint draws what a whole one does: the border stays on the button's edges.
+				NodeButton button = (NodeButton)Gui.Get<Panel>(mdi, "panelIcons").Controls[0];
+				Bitmap whole = Paint(button, button.ClientRectangle);
+				Bitmap part = Paint(button, new Rectangle(20, 20, 30, 30));
+				for (int x = 0; x < whole.Width; x++)
+					for (int y = 0; y < whole.Height; y++)
+						Assert.Equal(whole.GetPixel(x, y), part.GetPixel(x, y));
 			});
+		}
+
+		private static Bitmap Paint(NodeButton button, Rectangle clip)
+		{
+			Bitmap bitmap = new Bitmap(button.Width, button.Height);
+			using (Graphics g = Graphics.FromImage(bitmap))
+				typeof(NodeButton).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { new PaintEventArgs(g, clip) });
+			return bitmap;
 		}
 
 		[Fact]
@@ -114,6 +130,8 @@ namespace NodeTests
 
 			Gui.Answer(() => Gui.Get<Button>(screen, "cmdDelete").PerformClick(), "OK");
 			Assert.True(Gui.Until(() => tran.GetNodeTransactions(string.Empty, received).Count == 0));
+			Gui.On(() => Gui.Get<Button>(screen, "cmdSaveStatus").PerformClick());
+			Assert.Null(Gui.Field<NodeTransaction>(screen, "m_tranDetails"));
 		}
 
 		[Fact]
