@@ -143,7 +143,7 @@ END//
 -- Maps a user id that the sign-in service vouched for to an active node account.
 CREATE PROCEDURE NODE_GetAuthenticationCDX(OUT AccountID VARCHAR(36), IN UserID VARCHAR(255))
 BEGIN
-    SET AccountID = COALESCE((SELECT a.AccountID FROM NODE_Account a WHERE a.UserID = UserID AND a.Active = 1), 'E_UnknownUser');
+    SET AccountID = (SELECT a.AccountID FROM NODE_Account a WHERE a.UserID = UserID AND a.Active = 1);
 END//
 
 -- A token lives for its account's expiration period, in minutes.

@@ -276,15 +276,16 @@ namespace Fenrofen.Web.NodeEngine {
                     sqlParams[0].Value = accountID;
                 }
                 
-                SqlDataReader rdr = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetAccounts", sqlParams);
-                while (rdr.Read()){
-                    list.Add(new NodeAccount(rdr.GetString(0), rdr.GetString(1), rdr.GetInt32(2), rdr.GetInt32(3), rdr.GetDateTime(4),
-                                             rdr.GetDateTime(5), rdr.GetBoolean(6), rdr.GetString(7)));
+                using (SqlDataReader rdr = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetAccounts", sqlParams)) {
+                    while (rdr.Read()){
+                        list.Add(new NodeAccount(rdr.GetString(0), rdr.GetString(1), rdr.GetInt32(2), rdr.GetInt32(3), rdr.GetDateTime(4),
+                                                 rdr.GetDateTime(5), rdr.GetBoolean(6), rdr.GetString(7)));
+                    }
                 }
                 return list;
             } catch (Exception e) {
                 this.CaptureEvent(e.Message);
-                return list;
+                return new NodeAccountCollection();
             }
         }  
     }

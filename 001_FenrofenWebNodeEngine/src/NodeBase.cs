@@ -112,9 +112,9 @@ namespace Fenrofen.Web.NodeEngine {
         }
         
         static public decimal ConvertToKB(long bytes, int percission) {
-            return NodeBase.ConvertToKB((int)bytes, percission);
+            return NodeBase.ConvertToKB((decimal)bytes, percission);
         }
-        static public decimal ConvertToKB(int bytes, int percission) {
+        static public decimal ConvertToKB(decimal bytes, int percission) {
             decimal mgp = decimal.Parse("1024");
             try {
                 Convert.ToDecimal(bytes);
@@ -136,11 +136,11 @@ namespace Fenrofen.Web.NodeEngine {
                 };
                 sqlParams[0].Value = accountID;
             
-                SqlDataReader rdr = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetAccountServices", sqlParams);
-            
-                while( rdr.Read()) {
-                    if (rdr.GetString(1).ToLower().Trim() == methodName.ToLower().Trim()){
-                        return true;
+                using (SqlDataReader rdr = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetAccountServices", sqlParams)) {
+                    while( rdr.Read()) {
+                        if (rdr.GetString(1).ToLower().Trim() == methodName.ToLower().Trim()){
+                            return true;
+                        }
                     }
                 }
                 return false;
@@ -280,6 +280,8 @@ namespace Fenrofen.Web.NodeEngine {
                     SqlHelper.ExecuteNonQuery(connectionString, CommandType.StoredProcedure, "NODE_GetAuthenticationCDX", sqlParams);
                     if (sqlParams[0].Value != DBNull.Value){
                         userID = (string)sqlParams[0].Value;
+                    }else{
+                        userID = NodeFault.NodeErrorCode.E_UnknownUser.ToString();
                     }
                 }else{                
                     SqlParameter[] sqlParams = {
@@ -371,6 +373,8 @@ namespace Fenrofen.Web.NodeEngine {
                         break;
                 }
                 result = this.AuthenticateAccount(userID, credential);
+            } catch (System.Web.Services.Protocols.SoapException) {
+                throw;
             } catch (Exception e) {
                 this.CaptureEvent(e.Message);
                 result = NodeFault.NodeErrorCode.E_InternalError.ToString();

@@ -171,35 +171,37 @@ namespace Fenrofen.Web.NodeEngine
         /// <returns></returns>
         public bool SaveNodeServiceInterface()
         {
-            // Reads the description from the DataSourceDescription URL and saves one service row
-            // per operation whose input message name is empty. Each save reuses this object's ID,
+            // Reads the description from the DataSourceDescription URL and saves one new service
+            // row per operation whose input message name is empty. Each save reuses this object's
             // type and flow; only the name changes.
             try
             {
                 //get wsdl file
                 WebClient myWebClient = new WebClient();
-                Stream myStream = myWebClient.OpenRead(this.DataSourceDescription);
-
-                System.Web.Services.Description.ServiceDescription serviceDescription = System.Web.Services.Description.ServiceDescription.Read(myStream);
-
-                foreach (PortType portType in serviceDescription.PortTypes)
+                using (Stream myStream = myWebClient.OpenRead(this.DataSourceDescription))
                 {
-                    foreach (Operation oper in portType.Operations)
+                    System.Web.Services.Description.ServiceDescription serviceDescription = System.Web.Services.Description.ServiceDescription.Read(myStream);
+
+                    // No ID, so every operation is saved as a service of its own.
+                    this.m_serviceID = string.Empty;
+                    foreach (PortType portType in serviceDescription.PortTypes)
                     {
-                        string inName = oper.Messages.Input.Name;
-                        // Operations with a named input message are skipped.
-                        if (inName == null || inName.Length == 0)
+                        foreach (Operation oper in portType.Operations)
                         {
-                            this.m_serviceName = oper.Name;
-                            // The returned ID is discarded. If m_serviceID is 36 characters long,
-                            // every save targets that same service ID.
-                            this.SaveNodeService();
+                            string inName = oper.Messages.Input.Name;
+                            // Operations with a named input message are skipped.
+                            if (inName == null || inName.Length == 0)
+                            {
+                                this.m_serviceName = oper.Name;
+                                // The returned ID is discarded; a failed save stops the import.
+                                if (this.SaveNodeService().Length != 36)
+                                    return false;
+                            }
                         }
                     }
-                }
 
-                // The stream is closed only on success; an exception skips this line.
-                myStream.Close();
+                    myStream.Close();
+                }
                 return true;
             }
 
@@ -362,14 +364,15 @@ namespace Fenrofen.Web.NodeEngine
                     pars[1].Value = serviceName;
                 }
                 //attempt to get a dataset        
-                SqlDataReader r = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetServices", pars);
-
-                while (r.Read())
+                using (SqlDataReader r = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetServices", pars))
                 {
-                    // Columns: ID, name, data source, description, type, created on, active, flow.
-                    // A NULL column throws, and rows already added are returned.
-                    l.Add(new NodeService(r.GetString(0), r.GetString(1), r.GetString(2), r.GetString(3), r.GetString(4), r.GetDateTime(5), r.GetBoolean(6),r.GetString(7)));
+                    while (r.Read())
+                    {
+                        // Columns: ID, name, data source, description, type, created on, active, flow.
+                        // A NULL column throws, and a blank list is returned.
+                        l.Add(new NodeService(r.GetString(0), r.GetString(1), r.GetString(2), r.GetString(3), r.GetString(4), r.GetDateTime(5), r.GetBoolean(6),r.GetString(7)));
 
+                    }
                 }
                 return l;
 
@@ -377,8 +380,7 @@ namespace Fenrofen.Web.NodeEngine
             catch (Exception err)
             {
                 base.CaptureEvent(err.Message);
-                // On error, rows read so far are still returned instead of an empty list.
-                return l;
+                return new NodeServiceCollection();
             }
 
         }
@@ -400,10 +402,11 @@ namespace Fenrofen.Web.NodeEngine
                 pars[0].Value = accountID;
 
                 //attempt to get a dataset        
-                SqlDataReader r = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetAccountServices", pars);
-
-                while (r.Read())
-                    l.Add(new NodeService(r.GetString(0), r.GetString(1), r.GetString(2), r.GetString(3), r.GetString(4), r.GetDateTime(5), r.GetBoolean(6),r.GetString(7)));
+                using (SqlDataReader r = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetAccountServices", pars))
+                {
+                    while (r.Read())
+                        l.Add(new NodeService(r.GetString(0), r.GetString(1), r.GetString(2), r.GetString(3), r.GetString(4), r.GetDateTime(5), r.GetBoolean(6),r.GetString(7)));
+                }
 
                 return l;
 
@@ -411,7 +414,7 @@ namespace Fenrofen.Web.NodeEngine
             catch (Exception err)
             {
                 base.CaptureEvent(err.Message);
-                return l;
+                return new NodeServiceCollection();
             }
 
         }
@@ -428,8 +431,8 @@ namespace Fenrofen.Web.NodeEngine
             DataSet results = new DataSet();
             try
             {
-                // SendSoapRequest returns the exception message on failure, so this parse fails
-                // and the method returns null.
+                // SendSoapRequest returns an empty string on failure, so this parse fails and the
+                // method returns null.
                 m_streamReader = new StringReader(this.SendSoapRequest(Url, WebServiceName, PostData));
                 m_xmlReader = new XmlTextReader(m_streamReader);
                 results.ReadXml(m_xmlReader);
@@ -458,19 +461,17 @@ namespace Fenrofen.Web.NodeEngine
 
                 //We need to convert our post data into byte array.
 
-                Byte[] baPostData = System.Text.Encoding.ASCII.GetBytes(PostData);
+                Byte[] baPostData = System.Text.Encoding.UTF8.GetBytes(PostData);
 
                 Byte[] baResult = webClient.UploadData(Url + WebServiceName, "POST", baPostData);
 
 
-                return (System.Text.Encoding.ASCII.GetString(baResult));
+                return (System.Text.Encoding.UTF8.GetString(baResult));
             }
             catch (Exception err)
             {
-                // The exception message is returned as though it were the response, so callers
-                // cannot tell an error from a reply.
                 CaptureEvent(err.Message.ToString());
-                return err.Message.ToString();
+                return string.Empty;
             }
         }
 
@@ -491,12 +492,12 @@ namespace Fenrofen.Web.NodeEngine
                 Byte[] baResult = webClient.DownloadData(Url);
 
 
-                return (System.Text.Encoding.ASCII.GetString(baResult));
+                return (System.Text.Encoding.UTF8.GetString(baResult));
             }
             catch (Exception err)
             {
                 CaptureEvent(err.Message.ToString());
-                return err.Message.ToString();
+                return string.Empty;
             }
         }
 
@@ -520,11 +521,12 @@ namespace Fenrofen.Web.NodeEngine
                 pars[0] = new SqlParameter("@Type", SqlDbType.NChar, 50);
                 pars[0].Value = ServiceType;
 
-                SqlDataReader dr = SqlHelper.ExecuteReader(this.connectionString, CommandType.StoredProcedure, "NODE_GetServicesActiveTypes", pars);
-
-                while (dr.Read())
+                using (SqlDataReader dr = SqlHelper.ExecuteReader(this.connectionString, CommandType.StoredProcedure, "NODE_GetServicesActiveTypes", pars))
                 {
-                    r.Add(dr.GetString(0));
+                    while (dr.Read())
+                    {
+                        r.Add(dr.GetString(0));
+                    }
                 }
             }
             catch (SqlException se)

@@ -187,6 +187,7 @@ namespace Fenrofen.Web.NodeEngine
                 // failure.
                 this.m_status = StatusType.Unavailable;
             }
+            this.m_statusID = (int)this.m_status;
 
         }
 

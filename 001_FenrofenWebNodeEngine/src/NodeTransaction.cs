@@ -162,6 +162,12 @@ namespace Fenrofen.Web.NodeEngine
             string accId = ValidateSecurityToken(securityToken);
             string[] parameters = null;           
 
+            if (reqContext.Attachments.Count > 0 && reqContext.Attachments.Count < documents.Length) {
+                NodeFault.ThrowSoapException(
+                    NodeFault.NodeErrorCode.E_FeatureUnsupported, 
+                    "A DIME attachment was expected.");
+            }
+
             transactionId = SaveTransaction(accId,
                                             "Notify",
                                             parameters,
@@ -255,6 +261,13 @@ namespace Fenrofen.Web.NodeEngine
 							"Solicit",
 							"Recieved Solicit Request:" + request + "\r\nParams:" + ParametersToString(parameters));
 
+            //check to see if user can request this method
+			if (!IsUserMethodAllowed(accId, request)) {
+                NodeFault.ThrowSoapException(
+                    NodeFault.NodeErrorCode.E_AccessDenied,
+                    "User not authorized for this method.");
+            }
+
 			NodeStatus nc = new NodeStatus();            
             TransactionID = SaveTransaction(accId, 
 													request, 
@@ -332,7 +345,7 @@ namespace Fenrofen.Web.NodeEngine
             NodeTransactionCollection ntc = GetNodeTransactions(string.Empty, transactionId);
             NodeTransaction nt = null;
 
-            if (ntc == null || ntc.Count != 1)
+            if (ntc == null || ntc.Count != 1 || ntc[0].AccountID != accId)
             {
                 NodeFault.ThrowSoapException(
                     NodeFault.NodeErrorCode.E_TransactionId,
@@ -361,7 +374,7 @@ namespace Fenrofen.Web.NodeEngine
 			} else {
                 tran = GetNodeTransactions(accId, dataflow, true);
 			}
-			if(tran == null || tran.Count == 0) {
+			if(tran == null || tran.Count == 0 || tran[0].AccountID != accId) {
                 NodeFault.ThrowSoapException(
                     NodeFault.NodeErrorCode.E_TransactionId,
                     "Invalid TransactionId");
@@ -413,7 +426,7 @@ namespace Fenrofen.Web.NodeEngine
 
             string accId = ValidateSecurityToken(securityToken);            
             
-            if (reqContext.Attachments.Count == 0) {
+            if (reqContext.Attachments.Count == 0 || reqContext.Attachments.Count < documents.Length) {
                 NodeFault.ThrowSoapException(
                     NodeFault.NodeErrorCode.E_FeatureUnsupported, 
                     "A DIME attachment was expected.");
@@ -439,12 +452,18 @@ namespace Fenrofen.Web.NodeEngine
 				NodeDocument doc = (NodeDocument)documents[a];
 
 				//Save the attachment
-				SaveDocument(reqContext.Attachments[a].Stream, 
+				string docId = SaveDocument(reqContext.Attachments[a].Stream, 
 									doc.name, 
                                     dataflow, 
 									doc.type, 
 									reqContext.Attachments[a].TypeFormat.ToString(),
 									status, false);
+
+                if (docId.Length != 36) {
+                    NodeFault.ThrowSoapException(
+                        NodeFault.NodeErrorCode.E_InternalError,
+                        "Process Failed");
+                }
 				inData += "Document: " + doc.name +
 						"\r\nDataflow: " + dataflow +
 						"\r\nType: " + doc.type +
@@ -587,10 +606,10 @@ namespace Fenrofen.Web.NodeEngine
 			}
 			finally
 			{
-				Thread finalize = new Thread(new ThreadStart(DeleteFileDelate));                
+				Thread finalize = new Thread(new ParameterizedThreadStart(DeleteFileDelate));                
                 finalize.IsBackground = true;
                 finalize.Priority = ThreadPriority.Lowest;
-                finalize.Start();
+                finalize.Start(m_filePath);
 
 			}
 		}
@@ -620,18 +639,18 @@ namespace Fenrofen.Web.NodeEngine
             if (asynch)
             {
                 Thread t = new Thread(
-                    new ThreadStart(StartAsynchTransaction));
+                    new ParameterizedThreadStart(StartAsynchTransaction));
                 t.IsBackground = true;
                 t.Priority = ThreadPriority.Lowest;
-                t.Start();
+                t.Start(transactionID);
             }
             else
                 ProcessTransaction(transactionID);
         }
 
-        private void StartAsynchTransaction()
+        private void StartAsynchTransaction(object transactionID)
 		{
-			ProcessTransaction(this.m_TransactionID);
+			ProcessTransaction((string)transactionID);
 		}
         #endregion
 
@@ -708,6 +727,7 @@ namespace Fenrofen.Web.NodeEngine
                 return securityToken;
             } catch (SoapException ex) {
                 string msg = ex.Message;
+                CaptureEvent(msg);
                 return string.Empty;
             }
         }
@@ -734,7 +754,7 @@ namespace Fenrofen.Web.NodeEngine
                 catch (SoapException ex)
                 {
                     string msg = ex.Message;
-                    return;
+                    throw;
                 }
 
                 //For now, this should always be one document
@@ -743,7 +763,7 @@ namespace Fenrofen.Web.NodeEngine
                 string securityToken = GetNASToken();
 
                 if (securityToken == string.Empty)
-                    return;
+                    throw new Exception("No security token from " + nasUrl);
 
                 byte[] content = binDoc.NodeDocument.content;
 
@@ -787,40 +807,47 @@ namespace Fenrofen.Web.NodeEngine
             if (File.Exists(path))
 			{
                 //Get the file's contents
-                FileStream fs = GetFileStream(path);
-                if (fs.Length > 0)
+                using (FileStream fs = GetFileStream(path))
                 {
-                    //Get file meta data
-                    string fileType = Path.GetExtension(path);
-                    string fileName = Path.GetFileName(path);
-                    string docType = GetFileType(fileType);
-                    string content = GetFileContent(fileType);
-
-                    string docId = SaveDocument(fs, fileName, tran.DataFlow, content, docType, tran.TransactionID, true);
-
-                    //Update Transaction results
-                    if (docId.Length == 36)
+                    if (fs.Length > 0)
                     {
-                        UpdateTransaction(tran.TransactionID, tran.Parameters, DateTime.Now, RequestStatus.Processed, false, DateTime.MinValue);
-						if(tran.ReturnUrl.Length > 0) {
-							SubmitTransactionResults(tran.TransactionID);
-						}
-                    }
-                    else
-                    {
-                        UpdateTransaction(tran.TransactionID, tran.Parameters, DateTime.Now, RequestStatus.Failed, false, DateTime.MinValue);
+                        //Get file meta data
+                        string fileType = Path.GetExtension(path);
+                        string fileName = Path.GetFileName(path);
+                        string docType = GetFileType(fileType);
+                        string content = GetFileContent(fileType);
+
+                        string docId = SaveDocument(fs, fileName, tran.DataFlow, content, docType, tran.TransactionID, true);
+
+                        //Update Transaction results
+                        if (docId.Length == 36)
+                        {
+                            UpdateTransaction(tran.TransactionID, tran.Parameters, DateTime.Now, RequestStatus.Processed, false, DateTime.MinValue);
+							if(tran.ReturnUrl.Length > 0) {
+								SubmitTransactionResults(tran.TransactionID);
+							}
+                        }
+                        else
+                        {
+                            UpdateTransaction(tran.TransactionID, tran.Parameters, DateTime.Now, RequestStatus.Failed, false, DateTime.MinValue);
+                        }
                     }
                 }
             }
+            else
+            {
+                //No result: the request failed
+                UpdateTransaction(tran.TransactionID, tran.Parameters, DateTime.Now, RequestStatus.Failed, false, DateTime.MinValue);
+            }
         }
 
-		private void DeleteFileDelate()
+		private void DeleteFileDelate(object filePath)
 		{
 			try 
 			{
 				GC.Collect();
-				File.Delete(m_filePath);
-				File.Delete(m_filePath + ".zip");								
+				File.Delete((string)filePath);
+				File.Delete((string)filePath + ".zip");								
 			} 
 			catch (Exception ex)
 			{
@@ -840,16 +867,18 @@ namespace Fenrofen.Web.NodeEngine
 				parms[0] = new SqlParameter("@DocumentID", SqlDbType.VarChar, 36);
 				parms[0].Value = documentID;
 
-				SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetDocument", parms);
-				reader.Read();
-				doc.documentID = reader.GetString(0);
-				doc.dataStream = (byte[]) reader.GetValue(1);
-				doc.NodeDocument.name = reader.GetString(2);
-				doc.NodeDocument.content = (byte[]) reader.GetValue(1);
-				doc.dataFlow = reader.GetString(3);
-				doc.NodeDocument.type = reader.GetString(4);
-				doc.contentType = reader.GetString(5);
-				doc.createdOn = reader.GetDateTime(6);
+				using (SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetDocument", parms))
+				{
+					reader.Read();
+					doc.documentID = reader.GetString(0);
+					doc.dataStream = (byte[]) reader.GetValue(1);
+					doc.NodeDocument.name = reader.GetString(2);
+					doc.NodeDocument.content = (byte[]) reader.GetValue(1);
+					doc.dataFlow = reader.GetString(3);
+					doc.NodeDocument.type = reader.GetString(4);
+					doc.contentType = reader.GetString(5);
+					doc.createdOn = reader.GetDateTime(6);
+				}
 			}
 			catch (SqlException ex) 
 			{
@@ -879,21 +908,23 @@ namespace Fenrofen.Web.NodeEngine
 				parms[1] = new SqlParameter("@withData", SqlDbType.Bit);
 				parms[1].Value = withData;
 
-				SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetDocuments", parms);
-				while(reader.Read()) 
+				using (SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetDocuments", parms))
 				{
-					NodeDocumentBinary doc = new NodeDocumentBinary();
-					doc.documentID = reader.GetString(0);
-					if(withData)
-						doc.dataStream = (byte[]) reader.GetValue(1);
-					doc.NodeDocument.name = reader.GetString(2);
-					if(withData)
-						doc.NodeDocument.content = (byte[]) reader.GetValue(1);
-					doc.dataFlow = reader.GetString(3);
-					doc.NodeDocument.type = reader.GetString(4);
-					doc.contentType = reader.GetString(5);
-					doc.createdOn = reader.GetDateTime(6);
-					result.Add(doc);
+					while(reader.Read()) 
+					{
+						NodeDocumentBinary doc = new NodeDocumentBinary();
+						doc.documentID = reader.GetString(0);
+						if(withData)
+							doc.dataStream = (byte[]) reader.GetValue(1);
+						doc.NodeDocument.name = reader.GetString(2);
+						if(withData)
+							doc.NodeDocument.content = (byte[]) reader.GetValue(1);
+						doc.dataFlow = reader.GetString(3);
+						doc.NodeDocument.type = reader.GetString(4);
+						doc.contentType = reader.GetString(5);
+						doc.createdOn = reader.GetDateTime(6);
+						result.Add(doc);
+					}
 				}
 			}
 			catch (SqlException ex) 
@@ -938,6 +969,7 @@ namespace Fenrofen.Web.NodeEngine
 						int zfl = (int)zfs.Length;
 						buffer = new byte[zfl];
 						zfs.Read(buffer, 0, buffer.Length);
+						zfs.Close();
 						ft = GetFileContent(".zip");
 						ct = GetFileType(".zip");
 					}
@@ -1119,21 +1151,23 @@ namespace Fenrofen.Web.NodeEngine
                 parms[0] = new SqlParameter("@DocumentID", SqlDbType.VarChar, 36);
                 parms[0].Value = documentID;
 
-                SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetTransactionsByDocument", parms);
-                while (reader.Read())
+                using (SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetTransactionsByDocument", parms))
                 {
-                    nodeTran.Add(new NodeTransaction(
-                        reader.GetString(0),
-                        reader.GetString(1),
-                        reader.GetString(2),
-                        reader.GetString(3),
-                        reader.GetDateTime(4),
-                        reader.GetDateTime(5),
-						reader.GetString(6),
-						reader.GetString(7),
-						reader.GetInt32(8),
-						reader.GetString(9),
-                        reader.GetString(10)));
+                    while (reader.Read())
+                    {
+                        nodeTran.Add(new NodeTransaction(
+                            reader.GetString(0),
+                            reader.GetString(1),
+                            reader.GetString(2),
+                            reader.GetString(3),
+                            reader.GetDateTime(4),
+                            reader.GetDateTime(5),
+							reader.GetString(6),
+							reader.GetString(7),
+							reader.GetInt32(8),
+							reader.GetString(9),
+                            reader.GetString(10)));
+                    }
                 }
             }
             catch(Exception ex)
@@ -1169,21 +1203,23 @@ namespace Fenrofen.Web.NodeEngine
                     parms[1].Value = transactionID;
                 }
 
-                SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetTransactions", parms);
-                while (reader.Read())
+                using (SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetTransactions", parms))
                 {
-                    nodeTran.Add(new NodeTransaction(
-                        reader.GetString(0),
-                        reader.GetString(1),
-                        reader.GetString(2),
-                        reader.GetString(3),
-                        reader.GetDateTime(4),
-                        reader.GetDateTime(5),
-						reader.GetString(6),
-						reader.GetString(7),
-						reader.GetInt32(8),
-						reader.GetString(9),
-                        reader.GetString(10)));
+                    while (reader.Read())
+                    {
+                        nodeTran.Add(new NodeTransaction(
+                            reader.GetString(0),
+                            reader.GetString(1),
+                            reader.GetString(2),
+                            reader.GetString(3),
+                            reader.GetDateTime(4),
+                            reader.GetDateTime(5),
+							reader.GetString(6),
+							reader.GetString(7),
+							reader.GetInt32(8),
+							reader.GetString(9),
+                            reader.GetString(10)));
+                    }
                 }
             }
             catch (Exception ex)
@@ -1208,21 +1244,23 @@ namespace Fenrofen.Web.NodeEngine
                 parms[2] = new SqlParameter("@onlyMostRecent", SqlDbType.Bit);
                 parms[2].Value = onlyMostRecent;
 
-                SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetTransactionsByAccount", parms);
-                while (reader.Read())
+                using (SqlDataReader reader = SqlHelper.ExecuteReader(connectionString, CommandType.StoredProcedure, "NODE_GetTransactionsByAccount", parms))
                 {
-                    nodeTran.Add(new NodeTransaction(
-                        reader.GetString(0),
-                        reader.GetString(1),
-                        reader.GetString(2),
-                        reader.GetString(3),
-                        reader.GetDateTime(4),
-                        reader.GetDateTime(5),
-						reader.GetString(6),
-						reader.GetString(7),
-						reader.GetInt32(8),
-						reader.GetString(9),
-                        reader.GetString(10)));
+                    while (reader.Read())
+                    {
+                        nodeTran.Add(new NodeTransaction(
+                            reader.GetString(0),
+                            reader.GetString(1),
+                            reader.GetString(2),
+                            reader.GetString(3),
+                            reader.GetDateTime(4),
+                            reader.GetDateTime(5),
+							reader.GetString(6),
+							reader.GetString(7),
+							reader.GetInt32(8),
+							reader.GetString(9),
+                            reader.GetString(10)));
+                    }
                 }
             }
             catch (Exception ex)

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Web.Services.Protocols;
@@ -40,6 +42,12 @@ namespace NodeTests
 			accounts.AssignNodeService(id, new string[] { second });
 			NodeServiceCollection assigned = new NodeService().GetNodeServicesByAccount(id);
 			Assert.Equal(second, ((NodeService)Assert.Single(assigned)).ServiceID);
+			TestNode.LeaveNoSessionOpen(() =>
+			{
+				accounts.GetNodeAccounts();
+				new NodeService().GetNodeServicesByAccount(id);
+				Assert.False(accounts.IsUserMethodAllowed(id, "getFacilityByPlanet"));
+			});
 
 			Assert.True(accounts.DeleteNodeAccount(id));
 			Assert.Null(accounts.GetNodeAccount(id));
@@ -80,6 +88,7 @@ namespace NodeTests
 			service.Active = false;
 			Assert.Equal(id, service.SaveNodeService());
 			Assert.DoesNotContain(name, services.GetServices("Execute"));
+			TestNode.LeaveNoSessionOpen(() => { services.GetNodeServices(); services.GetServices("Execute"); });
 
 			Assert.True(services.DeleteService(id));
 			foreach (NodeService s in services.GetNodeServices())
@@ -97,6 +106,7 @@ namespace NodeTests
 				+ "<operation name='" + op + "B'><input message='tns:In'/><output message='tns:Out'/></operation>"
 				+ "</portType></definitions>");
 			NodeService service = new NodeService();
+			service.ServiceID = TestNode.NewService(TestNode.Unique("svc"), "Interfaces", "FRS");
 			service.DataSourceDescription = new Uri(wsdl).AbsoluteUri;
 			service.ServiceTypeName = "Interfaces";
 			service.Active = true;
@@ -118,6 +128,7 @@ namespace NodeTests
 			Assert.True(status.SetNodeStatus(NodeStatus.StatusType.Busy, "tester", true));
 			NodeStatus read = new NodeStatus();
 			Assert.Equal(NodeStatus.StatusType.Busy, read.Status);
+			Assert.Equal((int)NodeStatus.StatusType.Busy, read.StatusID);
 			Assert.Equal("tester", read.LastChangedBy.Trim());
 			Assert.True(read.ProcessRequestsImmediately);
 			Assert.Equal("The service is heavily loaded, please call back later.", read.Description);
@@ -152,6 +163,14 @@ namespace NodeTests
 			Assert.True(tran.SaveTransactionDocument(plain, id));
 			Assert.Equal(id, tran.GetNodeTransactions(plain)[0].TransactionID);
 			Assert.False(tran.SaveTransactionDocument("short", id));
+			TestNode.LeaveNoSessionOpen(() =>
+			{
+				tran.GetDocuments(plain);
+				tran.GetDocuments(id, true);
+				tran.GetNodeTransactions(plain);
+				tran.GetNodeTransactions(string.Empty, id);
+				tran.GetNodeTransactions(accountID, "FRS", true);
+			});
 
 			Assert.True(tran.UpdateTransaction(id, string.Empty, DateTime.Now, NodeTransaction.RequestStatus.Completed, false, DateTime.MinValue));
 			NodeTransaction read = tran.GetNodeTransactions(accountID, "FRS", true)[0];
@@ -255,8 +274,11 @@ namespace NodeTests
 			NodeTransaction tran = new NodeTransaction();
 			string accountID = TestNode.NewAccount(TestNode.Unique("user"), "secret", 10);
 			string id = tran.SaveTransaction(accountID, method, new string[] { "WA", "98501" }, string.Empty, "FRS", NodeTransaction.RequestStatus.Pending);
+			string unknown = tran.SaveTransaction(accountID, "getFacilityByPlanet", new string[] { "WA", "Mars" }, string.Empty, "FRS", NodeTransaction.RequestStatus.Pending);
 
 			tran.ProcessTransaction();
+
+			Assert.Equal("Failed", tran.GetNodeTransactions(string.Empty, unknown)[0].Status);
 
 			NodeTransaction done = tran.GetNodeTransactions(string.Empty, id)[0];
 			Assert.Equal("Processed", done.Status);
@@ -265,6 +287,42 @@ namespace NodeTests
 			XmlDocument xml = new XmlDocument();
 			xml.LoadXml(Encoding.UTF8.GetString(Unzip(result.dataStream)).TrimStart('\uFEFF'));
 			Assert.Equal("TEST-FRS-1", xml.SelectSingleNode("/FacilitySiteList/FacilitySiteAllDetails/StateFacilityIdentifier").InnerText);
+		}
+
+		[Fact]
+		public void SoapRequestsAndDownloadsKeepTheirTextAndGiveNothingOnFailure()
+		{
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+			free.Stop();
+			HttpListener echo = new HttpListener();
+			echo.Prefixes.Add(url);
+			echo.Start();
+			Thread server = new Thread(() =>
+			{
+				HttpListenerContext c = echo.GetContext();
+				byte[] body = new BinaryReader(c.Request.InputStream).ReadBytes((int)c.Request.ContentLength64);
+				c.Response.OutputStream.Write(body, 0, body.Length);
+				c.Response.Close();
+			});
+			server.Start();
+			NodeService node = new NodeService();
+			try
+			{
+				Assert.Equal("<Grüße>Zürich</Grüße>", node.SendSoapRequest(url, "Echo", "<Grüße>Zürich</Grüße>"));
+			}
+			finally
+			{
+				echo.Stop();
+			}
+			Assert.Equal(string.Empty, node.SendSoapRequest(url, "Echo", "<nobody/>"));
+
+			string file = Path.Combine(Path.GetTempPath(), TestNode.Unique("download") + ".txt");
+			File.WriteAllText(file, "Café, Straße");
+			Assert.Equal("Café, Straße", node.DownLoadData(new Uri(file).AbsoluteUri));
+			File.Delete(file);
+			Assert.Equal(string.Empty, node.DownLoadData(new Uri(file).AbsoluteUri));
 		}
 
 		private static XmlDocument Frs(string method, int rowId, int maxRows, string state, string value)

@@ -1,9 +1,11 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Threading;
 using System.Web.Services.Protocols;
 using Microsoft.ApplicationBlocks.Data;
 using Fenrofen.Web.NodeEngine;
+using Xunit;
 
 namespace NodeTests
 {
@@ -38,6 +40,25 @@ namespace NodeTests
 			service.ServiceDescription = "test service";
 			service.Active = true;
 			return service.SaveNodeService();
+		}
+
+		/// <summary>
+		/// The calls leave no connection to the database open: each session the SQL Server stand-in
+		/// holds is a MariaDB connection, and it ends when its client closes it.
+		/// </summary>
+		public static void LeaveNoSessionOpen(Action calls)
+		{
+			int before = Sessions();
+			calls();
+			for (int i = 0; i < 20 && Sessions() > before; i++)
+				Thread.Sleep(100);
+			Assert.InRange(Sessions(), 0, before);
+		}
+
+		private static int Sessions()
+		{
+			string conn = new NodeAccount().connectionString;
+			return Convert.ToInt32(SqlHelper.ExecuteDataset(conn, CommandType.Text, "SELECT COUNT(*) FROM information_schema.PROCESSLIST").Tables[0].Rows[0][0]);
 		}
 
 		/// <summary>

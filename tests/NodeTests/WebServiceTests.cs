@@ -42,6 +42,16 @@ namespace NodeTests
 			return doc;
 		}
 
+		/// <summary>
+		/// A transaction that another account submitted.
+		/// </summary>
+		private string OthersTransaction()
+		{
+			string userID = TestNode.Unique("web");
+			TestNode.NewAccount(userID, "secret", 10);
+			return m_node.Submit(m_node.Authenticate(userID, "secret", "password"), string.Empty, "FRS", new NodeDocument[] { Document("other.xml", "<other/>") });
+		}
+
 		[Fact]
 		public void AuthenticateGivesATokenOrUnknownUser()
 		{
@@ -104,12 +114,16 @@ namespace NodeTests
 			documents = null;
 			m_node.Download(m_token, string.Empty, "FRS", ref documents);
 			Assert.Equal(2, documents.Length);
+
+			string others = OthersTransaction();
+			Assert.Equal("E_TransactionId", Fault(() => m_node.Download(m_token, others, string.Empty, ref documents)));
 		}
 
 		[Fact]
 		public void SubmitWithoutAttachmentIsUnsupported()
 		{
 			Assert.Equal("E_FeatureUnsupported", Fault(() => m_node.Submit(m_token, string.Empty, "FRS", new NodeDocument[0])));
+			Assert.Equal("E_InternalError", Fault(() => m_node.Submit(m_token, string.Empty, "FRS", new NodeDocument[] { Document("empty.xml", "") })));
 		}
 
 		[Fact]
@@ -165,6 +179,7 @@ namespace NodeTests
 			string cdxAccount = TestNode.NewAccount(accounts.cdxAccount, accounts.cdxCredentials, 10);
 			new NodeStatus().SetNodeStatus(NodeStatus.StatusType.Ready, "tester", true);
 
+			Assert.Equal("E_AccessDenied", Fault(() => m_node.Solicit(m_token, accounts.externalURL, "getFacilityByZipCode", new string[] { "WA", "98501" })));
 			string id = m_node.Solicit(m_token, accounts.externalURL, "getFacilityByCountyName", new string[] { "WA", "Thurston" });
 			for (int i = 0; i < 60 && m_node.GetStatus(m_token, id) == "Pending"; i++)
 				Thread.Sleep(500);
@@ -191,6 +206,8 @@ namespace NodeTests
 		public void GetStatusOfAnUnknownTransactionIsRefused()
 		{
 			Assert.Equal("E_TransactionId", Fault(() => m_node.GetStatus(m_token, Guid.NewGuid().ToString())));
+			string others = OthersTransaction();
+			Assert.Equal("E_TransactionId", Fault(() => m_node.GetStatus(m_token, others)));
 			Assert.Equal("E_UnknownUser", Fault(() => m_node.GetStatus("not-a-token", Guid.NewGuid().ToString())));
 		}
 
@@ -201,6 +218,16 @@ namespace NodeTests
 			TestNode.NewAccount(accounts.cdxAccount, accounts.cdxCredentials, 10);
 			string token = new cdxSecurity(accounts.nasUrl).Authenticate(accounts.cdxAccount, accounts.cdxCredentials, AuthMethod.password);
 			Assert.NotEqual(36, token.Length);
+
+			// With its node account inactive, the sign-in user maps to no account.
+			string cdxID = null;
+			foreach (NodeAccount a in accounts.GetNodeAccounts())
+				if (a.UserID == accounts.cdxAccount)
+					cdxID = a.AccountID;
+			accounts.UpdateNodeAccount(cdxID, accounts.cdxCredentials, NodeAccount.AuthenticationMethodType.Password, 10, false);
+			Exception unmapped = Record.Exception(() => m_node.GetServices(token, "Query"));
+			accounts.UpdateNodeAccount(cdxID, accounts.cdxCredentials, NodeAccount.AuthenticationMethodType.Password, 10, true);
+			Assert.Equal("E_UnknownUser", TestNode.FaultCode(Assert.IsType<SoapException>(unmapped)));
 			string id = m_node.Submit(token, string.Empty, "FRS", new NodeDocument[] { Document("cdx.xml", "<cdx/>") });
 			Assert.Equal(accounts.cdxAccount, new NodeTransaction().GetNodeTransactions(string.Empty, id)[0].UserID);
 		}
