@@ -25,16 +25,16 @@ namespace Fenrofen.Web.NodeEngine {
             this.m_active = Active;
             this.m_credential = Credential;
             switch(MethodID){
-                case 1:
+                case (int)AuthenticationMethodType.SAML:
                     this.AuthenticationMethod = AuthenticationMethodType.SAML;
                     break;
-                case 2:
+                case (int)AuthenticationMethodType.Digest:
                     this.AuthenticationMethod = AuthenticationMethodType.Digest;
                     break;
-                case 3:
+                case (int)AuthenticationMethodType.Certificate:
                     this.AuthenticationMethod = AuthenticationMethodType.Certificate;
                     break;
-                case 4:
+                case (int)AuthenticationMethodType.Password:
                     this.AuthenticationMethod = AuthenticationMethodType.Password;
                     break;
                 default:
@@ -135,7 +135,7 @@ namespace Fenrofen.Web.NodeEngine {
                     new SqlParameter("@CreatedOn", SqlDbType.SmallDateTime),
                     new SqlParameter("@CreatedBefore", SqlDbType.SmallDateTime)
                 };
-                if (accountName == "" || accountName == string.Empty){
+                if (accountName == string.Empty){
                     sqlParams[0].Value = DBNull.Value;
                 }else{
                     sqlParams[0].Value = accountName;
@@ -234,8 +234,8 @@ namespace Fenrofen.Web.NodeEngine {
                 }
                 sqlParams[2].Value = userID;
                 sqlParams[3].Value = credential;
-                sqlParams[4].Value = (int)authenticationMethod; ;
-                sqlParams[5].Value = tokenExpirationPerion; ;
+                sqlParams[4].Value = (int)authenticationMethod;
+                sqlParams[5].Value = tokenExpirationPerion;
                 sqlParams[6].Value = Active;
                 SqlHelper.ExecuteNonQuery(connectionString, CommandType.StoredProcedure, "NODE_SetAccount", sqlParams);
                 

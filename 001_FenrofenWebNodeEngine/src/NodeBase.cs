@@ -117,8 +117,7 @@ namespace Fenrofen.Web.NodeEngine {
         static public decimal ConvertToKB(decimal bytes, int percission) {
             decimal mgp = decimal.Parse("1024");
             try {
-                Convert.ToDecimal(bytes);
-                decimal kbVal = decimal.Round(((decimal)bytes/mgp), percission);
+                decimal kbVal = decimal.Round((bytes/mgp), percission);
                 if (kbVal < 1) {
                     return decimal.Round(decimal.Parse("1.00"), percission);
                 }else{
@@ -169,9 +168,7 @@ namespace Fenrofen.Web.NodeEngine {
         }
 
         public FileStream GetFileStream(string path) {
-            FileStream fstr;
-            fstr = new FileStream(path, FileMode.Open, FileAccess.Read);
-            return fstr;
+            return new FileStream(path, FileMode.Open, FileAccess.Read);
         }
         
         public string GetFileType(string ext) {
@@ -259,7 +256,7 @@ namespace Fenrofen.Web.NodeEngine {
             if (this.m_useHTTPProxy) {
                 return this.cdxHostIP;
             }else{
-                return System.Web.HttpContext.Current.Request.UserHostAddress.ToString();
+                return System.Web.HttpContext.Current.Request.UserHostAddress;
             }
         }
 

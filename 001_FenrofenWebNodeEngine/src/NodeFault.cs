@@ -183,7 +183,7 @@ namespace Fenrofen.Web.NodeEngine
 		/// </summary>
 		private string GetFaultDescription(string fault)
 		{
-			switch(fault.ToString())
+			switch(fault)
 			{
 				// Success has an empty description, so a fault built from it carries an empty
 				// description element.
@@ -285,8 +285,7 @@ namespace Fenrofen.Web.NodeEngine
 			soapDetail.AppendChild(detailNode);
 
 			//throw client fault
-			SoapException s=new SoapException(message,SoapException.ClientFaultCode,HttpContext.Current.Request.RawUrl.ToString(),soapDetail);
-			throw s;
+			throw new SoapException(message,SoapException.ClientFaultCode,HttpContext.Current.Request.RawUrl,soapDetail);
 
 		}
 

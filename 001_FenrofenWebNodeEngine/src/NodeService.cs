@@ -134,8 +134,8 @@ namespace Fenrofen.Web.NodeEngine
         {
             // The token is checked before the request is logged and the services are read. A null
             // serviceType throws at the ToString call.
-            string t = ValidateSecurityToken(securityToken);
-            LogUserRequest(t, "GetServices", "Param: " + serviceType.ToString());//log audit request
+            string accId = ValidateSecurityToken(securityToken);
+            LogUserRequest(accId, "GetServices", "Param: " + serviceType.ToString());//log audit request
 
             return this.GetServices(serviceType.ToString());
         }
@@ -440,7 +440,7 @@ namespace Fenrofen.Web.NodeEngine
             }
             catch (Exception err)
             {
-                base.CaptureEvent(err.Message.ToString());
+                base.CaptureEvent(err.Message);
             }
             // Returns null on any failure, never an empty DataSet.
             return null;
@@ -470,7 +470,7 @@ namespace Fenrofen.Web.NodeEngine
             }
             catch (Exception err)
             {
-                CaptureEvent(err.Message.ToString());
+                CaptureEvent(err.Message);
                 return string.Empty;
             }
         }
@@ -496,7 +496,7 @@ namespace Fenrofen.Web.NodeEngine
             }
             catch (Exception err)
             {
-                CaptureEvent(err.Message.ToString());
+                CaptureEvent(err.Message);
                 return string.Empty;
             }
         }

@@ -98,8 +98,7 @@ namespace Fenrofen.Web.NodeEngine
 		{
 			try
 			{
-				NodeStatus c=new NodeStatus();				
-				return c.Status.ToString();
+				return new NodeStatus().Status.ToString();
 			}
 			catch
 			{
@@ -148,15 +147,15 @@ namespace Fenrofen.Web.NodeEngine
 
                     switch (nodeStatus)
                     {
-                        case 0:
+                        case (int)StatusType.Unavailable:
                             this.m_status = StatusType.Unavailable;
                             this.m_descr = DESCUNAVAIL;
                             break;
-                        case 1:
+                        case (int)StatusType.Busy:
                             this.m_status = StatusType.Busy;
                             this.m_descr = DESCBUSY;
                             break;
-                        case 2:
+                        case (int)StatusType.Ready:
                             this.m_status = StatusType.Ready;
                             this.m_descr = DESCREADY;
                             break;

@@ -158,7 +158,7 @@ namespace Fenrofen.Web.NodeEngine
 					NodeDocument[] documents, SoapContext reqContext)
         {
             string transactionId = string.Empty;
-            string userId = "Recieved Notifications: \r\n";
+            string inData = "Recieved Notifications: \r\n";
             string accId = ValidateSecurityToken(securityToken);
             string[] parameters = null;           
 
@@ -185,7 +185,7 @@ namespace Fenrofen.Web.NodeEngine
             {
                 for (int a=0; a<documents.Length; a++)
                 {
-                    NodeDocument doc = (NodeDocument)documents[a];
+                    NodeDocument doc = documents[a];
 
 					//Save the attachment
 					string docId = SaveDocument(reqContext.Attachments[a].Stream, 
@@ -202,7 +202,7 @@ namespace Fenrofen.Web.NodeEngine
                             "Process Failed");
                     }
 
-                    userId += "Document: " + doc.name +
+                    inData += "Document: " + doc.name +
 							"\r\nDataflow: " + dataflow +
 							"\r\nType: " + doc.type +
                             "\r\nSize: " + ConvertToKB(reqContext.Attachments[a].Stream.Length, 0).ToString() + " Kb\r\r\n";
@@ -212,7 +212,7 @@ namespace Fenrofen.Web.NodeEngine
             {
                 foreach (NodeDocument doc in documents)
                 {
-                    userId += "Notif: " + doc.name +
+                    inData += "Notif: " + doc.name +
 							"\r\nDataflow: " + dataflow +
 							"\r\nType: " + doc.type +
 							"\r\nContent: " + doc.content +
@@ -222,7 +222,7 @@ namespace Fenrofen.Web.NodeEngine
 
             LogUserRequest(accId,
 							"Notify",
-							userId);
+							inData);
             return transactionId;
         }
 
@@ -268,7 +268,7 @@ namespace Fenrofen.Web.NodeEngine
                     "User not authorized for this method.");
             }
 
-			NodeStatus nc = new NodeStatus();            
+			NodeStatus nodeStatus = new NodeStatus();            
             TransactionID = SaveTransaction(accId, 
 													request, 
 													parameters, 
@@ -282,7 +282,7 @@ namespace Fenrofen.Web.NodeEngine
                     "Process Failed: Transaction could not be saved.");
 			}
 
-            if (nc.ProcessRequestsImmediately) {
+            if (nodeStatus.ProcessRequestsImmediately) {
 				ProcessTransaction(TransactionID, true);
 			}
 			
@@ -421,7 +421,7 @@ namespace Fenrofen.Web.NodeEngine
                                 NodeDocument[] documents, 
                                 SoapContext reqContext)
         {
-            string status = string.Empty;
+            string newTransactionId = string.Empty;
             string inData = string.Empty;
 
             string accId = ValidateSecurityToken(securityToken);            
@@ -434,14 +434,14 @@ namespace Fenrofen.Web.NodeEngine
             
 			//Save this new Transaction with a received status
             string[] parameters = null;
-            status = SaveTransaction(accId, 
+            newTransactionId = SaveTransaction(accId, 
 										"Submit", 
 										parameters, 
 										string.Empty,
 										dataflow, 
 										NodeTransaction.RequestStatus.Received);
 			
-            if (status.Length != 36) {
+            if (newTransactionId.Length != 36) {
                 NodeFault.ThrowSoapException(
                     NodeFault.NodeErrorCode.E_TransactionId,
                     "Process Failed");
@@ -449,7 +449,7 @@ namespace Fenrofen.Web.NodeEngine
 
 	        for (int a=0; a<documents.Length; a++)
 			{
-				NodeDocument doc = (NodeDocument)documents[a];
+				NodeDocument doc = documents[a];
 
 				//Save the attachment
 				string docId = SaveDocument(reqContext.Attachments[a].Stream, 
@@ -457,7 +457,7 @@ namespace Fenrofen.Web.NodeEngine
                                     dataflow, 
 									doc.type, 
 									reqContext.Attachments[a].TypeFormat.ToString(),
-									status, false);
+									newTransactionId, false);
 
                 if (docId.Length != 36) {
                     NodeFault.ThrowSoapException(
@@ -474,7 +474,7 @@ namespace Fenrofen.Web.NodeEngine
 							"Submit", 
 							inData);
 
-			return status;
+			return newTransactionId;
         }
 		#endregion
 
@@ -487,7 +487,7 @@ namespace Fenrofen.Web.NodeEngine
 				SqlParameter[] parms = new SqlParameter [6];
 				parms[0] = new SqlParameter("@TransactionID", SqlDbType.VarChar, 36);
 				parms[0].Value = transactionID;			
-				if(parameters == string.Empty || parameters == string.Empty)
+				if(parameters == string.Empty)
 					parms[1] = new SqlParameter("@Parameters", DBNull.Value);
 				else
 				{
@@ -541,7 +541,7 @@ namespace Fenrofen.Web.NodeEngine
 				parameter[1] = new SqlParameter("@AccountID", SqlDbType.VarChar, 36);
 				parameter[1].Value = accountID;
 
-				if(methodName == string.Empty || methodName == string.Empty)
+				if(methodName == string.Empty)
 					parameter[2] = new SqlParameter("@MethodName", DBNull.Value);
 				else
 				{
@@ -549,7 +549,7 @@ namespace Fenrofen.Web.NodeEngine
 					parameter[2].Value = methodName;
 				}
 
-				if(parms == string.Empty || parms == string.Empty)
+				if(parms == string.Empty)
 					parameter[3] = new SqlParameter("@Parameters", DBNull.Value);
 				else
 				{
@@ -557,7 +557,7 @@ namespace Fenrofen.Web.NodeEngine
 					parameter[3].Value = parms;
 				}
 
-				if(returnUrl == string.Empty || returnUrl == string.Empty)
+				if(returnUrl == string.Empty)
 					parameter[4] = new SqlParameter("@ReturnUrl", DBNull.Value);
 				else
 				{
@@ -568,7 +568,7 @@ namespace Fenrofen.Web.NodeEngine
 				parameter[5] = new SqlParameter("@Status", SqlDbType.VarChar, 50);
 				parameter[5].Value = status.ToString();
 
-				if(dataFlow == string.Empty || dataFlow == string.Empty)
+				if(dataFlow == string.Empty)
 					parameter[6] = new SqlParameter("@DataFlow", DBNull.Value);
 				else
 				{
@@ -606,7 +606,7 @@ namespace Fenrofen.Web.NodeEngine
 			}
 			finally
 			{
-				Thread finalize = new Thread(new ParameterizedThreadStart(DeleteFileDelate));                
+				Thread finalize = new Thread(new ParameterizedThreadStart(DeleteFileDelegate));                
                 finalize.IsBackground = true;
                 finalize.Priority = ThreadPriority.Lowest;
                 finalize.Start(m_filePath);
@@ -668,7 +668,7 @@ namespace Fenrofen.Web.NodeEngine
 				NodeService ns = new NodeService();
 				ns.GetNodeServiceData(string.Empty, methodName);
 				string dataFlowKey = ns.DataFlow.ToUpper().Trim();			
-				string[] data = ((string)ConfigurationSettings.AppSettings[dataFlowKey]).Split(paramSplitter);
+				string[] data = ConfigurationSettings.AppSettings[dataFlowKey].Split(paramSplitter);
 				IDataFlowRequestProcessor p = (IDataFlowRequestProcessor)AppDomain.CurrentDomain.CreateInstanceAndUnwrap(data[0].Trim(), data[1].Trim());
 				if(p != null)
 				{
@@ -723,11 +723,9 @@ namespace Fenrofen.Web.NodeEngine
                 cdxSecurity.cdxSecurity nas = new cdxSecurity.cdxSecurity(nasUrl);
 
                 //Authenticate with NAS to generate a valid security token
-                string securityToken = nas.Authenticate(cdxAccount, cdxCredentials, cdxSecurity.AuthMethod.password);
-                return securityToken;
+                return nas.Authenticate(cdxAccount, cdxCredentials, cdxSecurity.AuthMethod.password);
             } catch (SoapException ex) {
-                string msg = ex.Message;
-                CaptureEvent(msg);
+                CaptureEvent(ex.Message);
                 return string.Empty;
             }
         }
@@ -747,15 +745,7 @@ namespace Fenrofen.Web.NodeEngine
 				url = nt.ReturnUrl;
 
 				NodeRequestor nr = new NodeRequestor(nt.ReturnUrl);
-                try
-                {
-                    nr.NodePing("hello");
-                }
-                catch (SoapException ex)
-                {
-                    string msg = ex.Message;
-                    throw;
-                }
+                nr.NodePing("hello");
 
                 //For now, this should always be one document
                 NodeDocumentBinary binDoc = GetDocuments(transactionId, true)[0];
@@ -765,12 +755,10 @@ namespace Fenrofen.Web.NodeEngine
                 if (securityToken == string.Empty)
                     throw new Exception("No security token from " + nasUrl);
 
-                byte[] content = binDoc.NodeDocument.content;
-
                 ExchangeNetwork.NodeDocument doc = new ExchangeNetwork.NodeDocument();
                 doc.name = binDoc.NodeDocument.name;
                 doc.type = binDoc.NodeDocument.type;
-                doc.content = content;
+                doc.content = binDoc.NodeDocument.content;
 
                 ExchangeNetwork.NodeDocument[] docs = new ExchangeNetwork.NodeDocument[1];
                 docs[0] = doc;
@@ -841,7 +829,7 @@ namespace Fenrofen.Web.NodeEngine
             }
         }
 
-		private void DeleteFileDelate(object filePath)
+		private void DeleteFileDelegate(object filePath)
 		{
 			try 
 			{
@@ -943,7 +931,6 @@ namespace Fenrofen.Web.NodeEngine
             try
             {
                 byte[] buffer = null;
-                int length = 0;
 				string fn = fileName;
 				string ft = dataFormatType;
 				string ct = fileContent;
@@ -982,7 +969,6 @@ namespace Fenrofen.Web.NodeEngine
 				{ 
 					buffer = data;				
 				}
-				length = buffer.Length;
 
 				SqlParameter[] parameter = new SqlParameter[7];
                 parameter[0] = new SqlParameter("@DocumentID", SqlDbType.VarChar, 36);
@@ -998,7 +984,7 @@ namespace Fenrofen.Web.NodeEngine
 				parameter[5] = new SqlParameter("@Content", SqlDbType.VarChar, 255);
 				parameter[5].Value = ct;
 				parameter[6] = new SqlParameter("@DataSize", SqlDbType.Int);
-				parameter[6].Value = length;
+				parameter[6].Value = buffer.Length;
 				SqlHelper.ExecuteNonQuery(connectionString, CommandType.StoredProcedure, "NODE_SetDocument", parameter);
 
 				if(parameter[0].Value != DBNull.Value)
@@ -1110,7 +1096,7 @@ namespace Fenrofen.Web.NodeEngine
                 case (int)RequestStatus.Received: return RequestStatus.Received;
                 case (int)RequestStatus.Pending: return RequestStatus.Pending;
                 case (int)RequestStatus.Processed: return RequestStatus.Processed;
-                case 3: return RequestStatus.Completed;
+                case (int)RequestStatus.Completed: return RequestStatus.Completed;
                 default: return RequestStatus.Failed;
             }
         }
@@ -1183,7 +1169,7 @@ namespace Fenrofen.Web.NodeEngine
             try
             {
                 SqlParameter[] parms = new SqlParameter[2];
-                if (status == string.Empty || status == "")
+                if (status == string.Empty)
                 {
                     parms[0] = new SqlParameter("@Status", DBNull.Value);
                 }
@@ -1193,7 +1179,7 @@ namespace Fenrofen.Web.NodeEngine
                     parms[0].Value = status;
                 }
 
-                if (transactionID == "" || transactionID == string.Empty)
+                if (transactionID == string.Empty)
                 {
                     parms[1] = new SqlParameter("@TransactionID", DBNull.Value);
                 }
