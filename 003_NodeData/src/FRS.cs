@@ -53,8 +53,7 @@ namespace Node.Data
 
 			// A SqlException, or a failure to write the file, reaches the caller.
 			FacilitySiteList fsList = GetFacilityData(frsb, val, stateUSPSCode, rowId, maxRows);
-			string serializedFacilityData = fsList.SerializeObject(m_path);
-			return serializedFacilityData;
+			return fsList.SerializeObject(m_path);
 		}
 
 		private static FRSByValues GetFRSByValue(string methodName)
@@ -267,29 +266,29 @@ namespace Node.Data
 				facilitySite.StateFacilityIdentifier = FormatDBNullString(facilityRow["StateFacilityIdentifier"]);
 				facilitySite.StateFacilitySystemAcronymName = FormatDBNullString(facilityRow["StateFacilitySystemAcronymName"]);
 
-				FacilitySiteDataType fsv2 = new FacilitySiteDataType();
-				fsv2.FacilityRegistryIdentifier = FormatDBNullString(facilityRow["FacilityRegistryIdentifier"]);
-				fsv2.FacilitySiteName = FormatDBNullString(facilityRow["FacilitySiteName"]);
-				fsv2.FacilitySiteTypeName = FormatDBNullString(facilityRow["FacilitySiteTypeName"]);
+				FacilitySiteDataType facilitySiteData = new FacilitySiteDataType();
+				facilitySiteData.FacilityRegistryIdentifier = FormatDBNullString(facilityRow["FacilityRegistryIdentifier"]);
+				facilitySiteData.FacilitySiteName = FormatDBNullString(facilityRow["FacilitySiteName"]);
+				facilitySiteData.FacilitySiteTypeName = FormatDBNullString(facilityRow["FacilitySiteTypeName"]);
 				if (facilityRow["FederalFacilityIndicator"] == DBNull.Value)
-				{ fsv2.FederalFacilityIndicatorSpecified = false; }
+				{ facilitySiteData.FederalFacilityIndicatorSpecified = false; }
 				else
 				{
-					fsv2.FederalFacilityIndicator = ConvertToYesNoIndicatorDataType(facilityRow["FederalFacilityIndicator"]);
-					fsv2.FederalFacilityIndicatorSpecified = true; 
+					facilitySiteData.FederalFacilityIndicator = ConvertToYesNoIndicatorDataType(facilityRow["FederalFacilityIndicator"]);
+					facilitySiteData.FederalFacilityIndicatorSpecified = true; 
 				}
 				if (facilityRow["TribalLandIndicator"] == DBNull.Value)
-				{ fsv2.TribalLandIndicatorSpecified = false; }
+				{ facilitySiteData.TribalLandIndicatorSpecified = false; }
 				else
 				{
-					fsv2.TribalLandIndicator = ConvertToYesNoIndicatorDataType(facilityRow["TribalLandIndicator"]);
-					fsv2.TribalLandIndicatorSpecified = true; 
+					facilitySiteData.TribalLandIndicator = ConvertToYesNoIndicatorDataType(facilityRow["TribalLandIndicator"]);
+					facilitySiteData.TribalLandIndicatorSpecified = true; 
 				}
-				fsv2.TribalLandName = FormatDBNullString(facilityRow["TribalLandName"]);
-				fsv2.CongressionalDistrictNumber = FormatDBNullString(facilityRow["CongressionalDistrictNumber"]);
-				fsv2.LegislativeDistrictNumber = FormatDBNullString(facilityRow["LegislativeDistrictNumber"]);
-				fsv2.HUCCode = FormatDBNullString(facilityRow["HUCCode"]);
-				facilitySite.FacilitySite = fsv2;
+				facilitySiteData.TribalLandName = FormatDBNullString(facilityRow["TribalLandName"]);
+				facilitySiteData.CongressionalDistrictNumber = FormatDBNullString(facilityRow["CongressionalDistrictNumber"]);
+				facilitySiteData.LegislativeDistrictNumber = FormatDBNullString(facilityRow["LegislativeDistrictNumber"]);
+				facilitySiteData.HUCCode = FormatDBNullString(facilityRow["HUCCode"]);
+				facilitySite.FacilitySite = facilitySiteData;
 
 				LocationAddressDataType lad = new LocationAddressDataType();
 				lad.LocationAddressText = FormatDBNullString(facilityRow["LocationAddressText"]);
@@ -431,20 +430,20 @@ namespace Node.Data
 					pfe.AlternateTelephoneNumber = FormatDBNullString(ind["AlternateTelephoneNumber"]);
 					indDetail.PhoneFaxEmail = pfe;
 
-					IndividualDataType id = new IndividualDataType();
-					id.IndividualFullName = FormatDBNullString(ind["IndividualFullName"]);
-					id.IndividualTitleText = FormatDBNullString(ind["IndividualTitleText"]);
-					indDetail.Individual = id;
+					IndividualDataType individual = new IndividualDataType();
+					individual.IndividualFullName = FormatDBNullString(ind["IndividualFullName"]);
+					individual.IndividualTitleText = FormatDBNullString(ind["IndividualTitleText"]);
+					indDetail.Individual = individual;
 
-					MailingAddressDataType add = new MailingAddressDataType();
-					add.MailingAddressText = FormatDBNullString(ind["MailingAddressText"]);
-					add.SupplementalAddressText = FormatDBNullString(ind["SupplementalAddressText"]);
-					add.MailingAddressCityName = FormatDBNullString(ind["MailingAddressCityName"]);
-					add.MailingAddressStateUSPSCode = FormatDBNullString(ind["MailingAddressStateUSPSCode"]);
-					add.MailingAddressStateName = FormatDBNullString(ind["MailingAddressStateName"]);
-					add.MailingAddressCountryName = FormatDBNullString(ind["MailingAddressCountryName"]);
-					add.MailingAddressZIPCode = FormatDBNullString(ind["MailingAddressZIPCode"]);
-					indDetail.MailingAddress = add;
+					MailingAddressDataType mailingAddress = new MailingAddressDataType();
+					mailingAddress.MailingAddressText = FormatDBNullString(ind["MailingAddressText"]);
+					mailingAddress.SupplementalAddressText = FormatDBNullString(ind["SupplementalAddressText"]);
+					mailingAddress.MailingAddressCityName = FormatDBNullString(ind["MailingAddressCityName"]);
+					mailingAddress.MailingAddressStateUSPSCode = FormatDBNullString(ind["MailingAddressStateUSPSCode"]);
+					mailingAddress.MailingAddressStateName = FormatDBNullString(ind["MailingAddressStateName"]);
+					mailingAddress.MailingAddressCountryName = FormatDBNullString(ind["MailingAddressCountryName"]);
+					mailingAddress.MailingAddressZIPCode = FormatDBNullString(ind["MailingAddressZIPCode"]);
+					indDetail.MailingAddress = mailingAddress;
 					individuals.Add(indDetail);
 				}
 				facilitySite.IndividualDetails = (IndividualDetails[])individuals.ToArray(typeof(IndividualDetails));
@@ -483,15 +482,15 @@ namespace Node.Data
 					od.UltimateParentDUNSNumber = FormatDBNullString(org["UltimateParentDUNSNumber"]);
 					orgDetail.Organization = od;
 
-					MailingAddressDataType add = new MailingAddressDataType();
-					add.MailingAddressText = FormatDBNullString(org["MailingAddressText"]);
-					add.SupplementalAddressText = FormatDBNullString(org["SupplementalAddressText"]);
-					add.MailingAddressCityName = FormatDBNullString(org["MailingAddressCityName"]);
-					add.MailingAddressStateUSPSCode = FormatDBNullString(org["MailingAddressStateUSPSCode"]);
-					add.MailingAddressStateName = FormatDBNullString(org["MailingAddressStateName"]);
-					add.MailingAddressCountryName = FormatDBNullString(org["MailingAddressCountryName"]);
-					add.MailingAddressZIPCode = FormatDBNullString(org["MailingAddressZIPCode"]);
-					orgDetail.MailingAddress = add;
+					MailingAddressDataType mailingAddress = new MailingAddressDataType();
+					mailingAddress.MailingAddressText = FormatDBNullString(org["MailingAddressText"]);
+					mailingAddress.SupplementalAddressText = FormatDBNullString(org["SupplementalAddressText"]);
+					mailingAddress.MailingAddressCityName = FormatDBNullString(org["MailingAddressCityName"]);
+					mailingAddress.MailingAddressStateUSPSCode = FormatDBNullString(org["MailingAddressStateUSPSCode"]);
+					mailingAddress.MailingAddressStateName = FormatDBNullString(org["MailingAddressStateName"]);
+					mailingAddress.MailingAddressCountryName = FormatDBNullString(org["MailingAddressCountryName"]);
+					mailingAddress.MailingAddressZIPCode = FormatDBNullString(org["MailingAddressZIPCode"]);
+					orgDetail.MailingAddress = mailingAddress;
 					organizations.Add(orgDetail);
 				}
 				facilitySite.OrganizationDetails = (OrganizationDetails[])organizations.ToArray(typeof(OrganizationDetails));
@@ -903,32 +902,23 @@ namespace Node.Data
 			}
 			public string SerializeObject(string toFileLocation)
 			{
-				try
+				// The directory and the file name are joined without a separator, so
+				// toFileLocation must end with one. For example, "C:\out\" gives
+				// "C:\out\<guid>.xml". A new Guid on every call keeps one request from
+				// overwriting another's file.
+				string fileName = toFileLocation + System.Guid.NewGuid().ToString() + ".xml";
+				XmlSerializer serializer = new XmlSerializer(typeof(FacilitySiteList));
+				using (FileStream fs = new FileStream(fileName, System.IO.FileMode.Create))
 				{
-					// The directory and the file name are joined without a separator, so
-					// toFileLocation must end with one. For example, "C:\out\" gives
-					// "C:\out\<guid>.xml". A new Guid on every call keeps one request from
-					// overwriting another's file.
-					string fileName = toFileLocation + System.Guid.NewGuid().ToString() + ".xml";
-					XmlSerializer serializer = new XmlSerializer(typeof(FacilitySiteList));
-					using (FileStream fs = new FileStream(fileName, System.IO.FileMode.Create))
-					{
-						XmlWriter writer = new XmlTextWriter(fs, new System.Text.UTF8Encoding());
-						serializer.Serialize(writer, this);
-						writer.Flush();
-						// Closing the XmlTextWriter also closes the FileStream under it; on an
-						// error the using block closes it.
-						writer.Close();
-						writer = null;
-						return fileName;
-					}
+					XmlWriter writer = new XmlTextWriter(fs, new System.Text.UTF8Encoding());
+					serializer.Serialize(writer, this);
+					writer.Flush();
+					// Closing the XmlTextWriter also closes the FileStream under it; on an
+					// error the using block closes it.
+					writer.Close();
+					writer = null;
+					return fileName;
 				}
-				catch (Exception ex)
-				{
-					string t = ex.Message;
-					throw;
-				}
-				return string.Empty;
 			}
 		}
 
