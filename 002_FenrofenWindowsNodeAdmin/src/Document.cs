@@ -585,7 +585,7 @@ namespace Fenrofen.Windows.NodeAdmin
 			LoadDocuments();
 		}
 
-		private byte[] GetFileStream(string path)
+		private byte[] GetFileBytes(string path)
 		{
 			// Stays null only when an exception is thrown, and that exception is rethrown, so a
 			// normal return always carries a buffer.
@@ -662,11 +662,11 @@ namespace Fenrofen.Windows.NodeAdmin
 
 		private void btnGetDoc_Click(object sender, System.EventArgs e)
 		{
-			OpenFileDialog openExcel = new OpenFileDialog();
+			OpenFileDialog openFileDialog = new OpenFileDialog();
 
-			if(openExcel.ShowDialog() == DialogResult.OK)
+			if(openFileDialog.ShowDialog() == DialogResult.OK)
 			{
-				txtDocName.Text	= openExcel.FileName;
+				txtDocName.Text	= openFileDialog.FileName;
 			}		
 		}
 
@@ -677,7 +677,7 @@ namespace Fenrofen.Windows.NodeAdmin
 			m_doc				= null;
 
 			System.Drawing.Point mousePos	= new System.Drawing.Point(e.X, e.Y);
-			DataGrid.HitTestInfo myHitTest	= gridDocuments.HitTest(mousePos);;
+			DataGrid.HitTestInfo myHitTest	= gridDocuments.HitTest(mousePos);
 	
 			if (myHitTest.Type == DataGrid.HitTestType.Cell) 
 			{
@@ -890,7 +890,7 @@ namespace Fenrofen.Windows.NodeAdmin
 			
 			foreach(ListViewItem item in listTrans.Items)
 			{
-				list.Add((string)item.Tag.ToString());
+				list.Add(item.Tag.ToString());
 			}
 
 			DocumentTransaction documentTransaction		= new DocumentTransaction();

@@ -92,7 +92,7 @@ namespace Fenrofen.Windows.NodeAdmin
 				if (process.Id != current.Id) 
 				{
 					//Make sure that the process is running from the exe file. 
-					if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName.ToString()) 
+					if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName) 
 					{
 						//Return the other process instance.  
 						return process; 
@@ -433,7 +433,7 @@ namespace Fenrofen.Windows.NodeAdmin
 			}
 
 			// Set the color of the target back to LightGray
-			if((Button)sender != null)
+			if(sender != null)
 				((Button)sender).BackColor = Color.LightGray;
 		}
 

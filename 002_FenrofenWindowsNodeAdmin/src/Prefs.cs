@@ -10,7 +10,7 @@ namespace Fenrofen.Windows.NodeAdmin
 	[Serializable] 
 	public class Prefs
 	{
-		private string m_path = Application.LocalUserAppDataPath.ToString() + "\\NodeAdminPrefs.dat";
+		private string m_path = Application.LocalUserAppDataPath + "\\NodeAdminPrefs.dat";
 
 		private string m_lastNodeAddress = "https://epacdxnode.net/cdx/services/NetworkNodePortType_V10";
 

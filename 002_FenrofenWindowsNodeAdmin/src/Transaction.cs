@@ -747,40 +747,40 @@ namespace Fenrofen.Windows.NodeAdmin
 				col_flow.ReadOnly = true;
 				col_flow.Width = 150;
 
-				DataTable visitTbl = new DataTable("Transactions");
+				DataTable tranTable = new DataTable("Transactions");
 				DataColumn col;
 				col = new DataColumn("TransactionID", Type.GetType("System.String"));
-				visitTbl.Columns.Add(col);		
+				tranTable.Columns.Add(col);		
 				col = new DataColumn("MethodName", Type.GetType("System.String"));
-				visitTbl.Columns.Add(col);
+				tranTable.Columns.Add(col);
 				col = new DataColumn("CreatedOn", Type.GetType("System.DateTime"));
-				visitTbl.Columns.Add(col);
+				tranTable.Columns.Add(col);
 				col = new DataColumn("UserID", Type.GetType("System.String"));
-				visitTbl.Columns.Add(col);
+				tranTable.Columns.Add(col);
 				col = new DataColumn("Status", Type.GetType("System.String"));
-				visitTbl.Columns.Add(col);
+				tranTable.Columns.Add(col);
 				col = new DataColumn("DataFlow", Type.GetType("System.String"));
-				visitTbl.Columns.Add(col);
+				tranTable.Columns.Add(col);
 
 				DataRow tRow;
 				// The second argument is a transaction ID. Empty here returns the whole list,
 				// while LoadTransactionDetail passes one ID to fetch a single record.
-				foreach(NodeTransaction nodeVisit in m_tran.GetNodeTransactions(status, string.Empty))
+				foreach(NodeTransaction nt in m_tran.GetNodeTransactions(status, string.Empty))
 				{
-					tRow = visitTbl.NewRow();
-					tRow["TransactionID"] = nodeVisit.TransactionID;
-					tRow["MethodName"] = nodeVisit.MethodName;
-					tRow["CreatedOn"] = nodeVisit.CreatedOn;
-					tRow["UserID"] = nodeVisit.UserID;
-					tRow["Status"] = nodeVisit.Status;
-					tRow["DataFlow"] = nodeVisit.DataFlow;
-					visitTbl.Rows.Add(tRow);
+					tRow = tranTable.NewRow();
+					tRow["TransactionID"] = nt.TransactionID;
+					tRow["MethodName"] = nt.MethodName;
+					tRow["CreatedOn"] = nt.CreatedOn;
+					tRow["UserID"] = nt.UserID;
+					tRow["Status"] = nt.Status;
+					tRow["DataFlow"] = nt.DataFlow;
+					tranTable.Rows.Add(tRow);
 				}
 
-				gridTransactions.DataSource = visitTbl;
+				gridTransactions.DataSource = tranTable;
 				// Applies the six column styles in this order to the "Transactions" table. The
 				// order must match the hidden ID being at column 0.
-				gridTransactions.ReformatGrid(visitTbl.TableName, new DataGridColumnStyle[] {col_ID, col_tname, col_date, col_user, col_status, col_flow}, 1);
+				gridTransactions.ReformatGrid(tranTable.TableName, new DataGridColumnStyle[] {col_ID, col_tname, col_date, col_user, col_status, col_flow}, 1);
 				gridTransactions.CaptionText = "Node Transactions";
 			}
 		}
@@ -845,7 +845,7 @@ namespace Fenrofen.Windows.NodeAdmin
 						// Tag keeps the documentID. Save As and double-click use it to fetch or
 						// open the document, while Text is only used as the file name.
 						item.Tag = doc.documentID;
-						item.SubItems.Add(doc.NodeDocument.type.ToString());
+						item.SubItems.Add(doc.NodeDocument.type);
 						listDocs.Items.Add(item);
 					}
 				}
@@ -899,15 +899,11 @@ namespace Fenrofen.Windows.NodeAdmin
 						NodeBase.NodeDocumentBinary doc = m_tran.GetDocuments((string)item.Tag);
 						if(doc != null && doc.dataStream.Length > 0)
 						{
-							int len = doc.dataStream.Length;
-
-							byte[] buffer = doc.dataStream;
-
 							// Only the file-name part of the item text is kept, so the file lands
 							// inside the chosen folder. FileMode.Create overwrites an existing
 							// file of that name.
 							System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.Combine(dlg.SelectedPath, System.IO.Path.GetFileName(item.Text)), System.IO.FileMode.Create);
-							fs.Write(buffer, 0, buffer.Length);
+							fs.Write(doc.dataStream, 0, doc.dataStream.Length);
 							fs.Close();
 						}
 					}
